@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class GatorSpawner : MonoBehaviour {
+
+	void Start () {
+		
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Racing_Controller : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

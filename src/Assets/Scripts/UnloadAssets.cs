@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UnloadAssets : MonoBehaviour
+{
+	public void Start()
+	{
+		Resources.UnloadUnusedAssets();
+	}
+}

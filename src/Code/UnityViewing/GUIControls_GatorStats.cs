@@ -1,0 +1,14 @@
+using UnityEngine;
+using Games.Vellero;
+
+public class GUIControls_GatorStats : MonoBehaviour 
+{
+	[HideInInspector]
+	public Camera GUI_Camera;
+	
+    // Update is called once per frame
+    void Update () 
+    {
+	
+    }
+}

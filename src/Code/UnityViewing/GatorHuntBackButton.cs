@@ -1,0 +1,8 @@
+using UnityEngine;
+using Games.Vellero;
+
+public class GatorHuntBackButton : MonoBehaviour 
+{
+
+
+}

@@ -1,0 +1,23 @@
+using System.Collections;
+using System.Collections.Generic;
+using Holoville.HOTween;
+using Holoville.HOTween.Plugins;
+using UnityEngine;
+
+public class CampButton : MonoBehaviour
+{
+	public TheMap themap;
+	
+	private IEnumerator Start ()
+	{
+		yield return null;
+		if( PlayerInfo.m == null ) yield break;
+		themap = GameObject.Find("TheMap").GetComponent<TheMap>() as TheMap;
+	}
+	
+	public void OnMouseDown()
+	{
+		if( themap.POPUP ) return;
+		themap.CampSelect();
+	}
+}
