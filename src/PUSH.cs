@@ -220,7 +220,7 @@ public static class PUSH
 		STARTED = false;
 	}
 
-	static void DeviceScheduleNotification(int secondsFromNow, string text, string action)
+	internal static void DeviceScheduleNotification(int secondsFromNow, string text, string action)
 	{
 		List<KeyValuePair<string,int>> all_pushes       = new List<KeyValuePair<string,int>>();
 		int currentTime = Get_Current_Time();
@@ -254,7 +254,7 @@ public static class PUSH
 #endif
 	}
 	
-	static void DeviceClearNotifications()
+	internal static void DeviceClearNotifications()
 	{
 #if UNITY_ANDROID && !UNITY_EDITOR
 

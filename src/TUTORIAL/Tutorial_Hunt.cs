@@ -140,7 +140,7 @@ public class Tutorial_Hunt : MonoBehaviour {
 		//SHOW THE ARROW!
 		while(!ARROW_POPUP && !GATOR_ON_SCREEN) {
 			foreach (trapGator trap in Gator_Hunting_Controller.traps) {
-				if(trap.gatorType == HuntingGatorType.None) continue;
+				if(trap.gatorType == gatorTypes.none) continue;
 				if(trap.trapState != trapStatesEnum.myGator) continue;
 
 				var look = trap.mainObj.transform.position - Gator_Hunting_Controller.playerBoat.gameObject.transform.position;
@@ -161,7 +161,7 @@ public class Tutorial_Hunt : MonoBehaviour {
 			Follow_Arrow.ForceTrigger(false);
 			while(!GATOR_ON_SCREEN) {
 				foreach (trapGator trap in Gator_Hunting_Controller.traps) {
-					if(trap.gatorType == HuntingGatorType.None) continue;
+					if(trap.gatorType == gatorTypes.none) continue;
 			
 					if(Gator_Hunting_Controller.playerBoat != null && trap.mainObj != null) {
 						var look = trap.mainObj.transform.position - Gator_Hunting_Controller.playerBoat.gameObject.transform.position;
@@ -182,7 +182,7 @@ public class Tutorial_Hunt : MonoBehaviour {
 		Shoot_Gator.ForceTrigger(false);
 		while(!GATOR_DEAD) {			
 			foreach (trapGator trap in Gator_Hunting_Controller.traps) {
-				if(trap.gatorType == HuntingGatorType.None) continue;
+				if(trap.gatorType == gatorTypes.none) continue;
 				if(trap.trapState != trapStatesEnum.myGator) continue;
 				
 				var gatr = trap.mainObj.GetComponent<gatorScript>();

@@ -1,5 +1,3 @@
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 using UnityEngine;
 
 public class ScrollArea : MonoBehaviour

@@ -38,6 +38,10 @@ public class Sound : MonoBehaviour {
 		DATA.SET("sound_level",percentage);
 	}
 	
+	public void Play(string name){
+		Play(name, false);
+	}
+	
 	public void Play(string name, bool loop){
 		
 		bool found = false;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.Vellero;
 
 public class GatorHuntBackButton : MonoBehaviour 
 {

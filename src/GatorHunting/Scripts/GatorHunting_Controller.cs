@@ -1309,8 +1309,8 @@ public class GatorHunting_Controller : MonoBehaviour
                             // try to retrieve for AI player
                             if ( traps [ i ].deadTimer > 3 ) {
                                 GameObject boat = boats [ traps [ i ].ownerID ].gameObject;
-                                Vector3 offset = boat.transform.position - traps[i].mainObj.transform.position;
-                                if ( offset.sqrMagnitude < ( 6 * 6 ) ) {
+                                Vector3 boatOffset = boat.transform.position - traps[i].mainObj.transform.position;
+                                if ( boatOffset.sqrMagnitude < ( 6 * 6 ) ) {
                                     gatorTapped = true; // AI
                                 }
                             }

@@ -72,7 +72,7 @@ public class ConfigureCharacter_Results : MonoBehaviour {
 			Destroy(RacingOnly);
 		}else{
 			Destroy(TutorialOnly);
-			if(PlayerInfo.Level_Type ==LevelType.Hunting){
+			if(PlayerInfo.Level_Type ==LevelType.GatorHunting){
 				// HUNTING
 				Debug.Log("caught "+PlayerInfo.caughtGators.Count.ToString());
 				GatorsCaught_Text.Setup(PlayerInfo.caughtGators.Count.ToString());
@@ -210,7 +210,7 @@ public class ConfigureCharacter_Results : MonoBehaviour {
 			Tutorial_BiggestGatorLength_Text.Close();
 			Tutorial_BiggestGatorWeight_Text.Close();
 		}else{
-			if(PlayerInfo.Level_Type ==LevelType.Hunting){
+			if(PlayerInfo.Level_Type ==LevelType.GatorHunting){
 				GatorsCaught_Text.Close();
 				BiggestGatorLength_Text.Close();
 				BiggestGatorWeight_Text.Close();

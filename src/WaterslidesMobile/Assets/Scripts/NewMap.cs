@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 using UnityEngine;
 
 public class NewMap : MonoBehaviour

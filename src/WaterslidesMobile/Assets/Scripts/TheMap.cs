@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 using UnityEngine;
 
 public class TheMap : MonoBehaviour

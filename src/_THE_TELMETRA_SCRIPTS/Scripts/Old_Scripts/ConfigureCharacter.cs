@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using tk2dRuntime.TileMap;
-using Pathfinding.Serialization.JsonFx;
 
 [System.Serializable]
 public class ConfigureCharacter : MonoBehaviour

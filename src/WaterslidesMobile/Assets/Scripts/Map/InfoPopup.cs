@@ -1,6 +1,4 @@
 using System;
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 using UnityEngine;
 
 public class InfoPopup : MonoBehaviour

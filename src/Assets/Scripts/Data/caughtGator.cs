@@ -1,0 +1,6 @@
+public class caughtGator
+{
+	public int weight;
+	public float length;
+	public string type;
+}

@@ -1,0 +1,1 @@
+public enum baitTypes { none = 0, chicken_basic = 1 }

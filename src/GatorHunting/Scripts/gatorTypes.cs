@@ -1,0 +1,1 @@
+public enum gatorTypes { none, small, normal, sneaky, fast, giant, thrasher, aggressive, lastGatorType }

@@ -1,0 +1,1 @@
+public enum pickupTypes { cash, xp, bigshot, noreload, repair, autoCrit, speedup }

@@ -1,0 +1,1 @@
+public enum AlignHorizontal { None, Right }

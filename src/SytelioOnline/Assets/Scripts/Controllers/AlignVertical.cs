@@ -1,0 +1,1 @@
+public enum AlignVertical { None, Bottom }

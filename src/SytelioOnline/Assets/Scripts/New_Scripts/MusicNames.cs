@@ -1,0 +1,1 @@
+public enum MusicNames { None, EvilWays }

@@ -1,0 +1,1 @@
+public enum aiStates { racing, moveToTrap, moveToGator, shootGator, collectGator }

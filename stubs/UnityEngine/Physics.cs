@@ -1,0 +1,259 @@
+// Stand-in for UnityEngine's cameras, colliders, raycasts, rigidbodies, trigger/collision messages and NavMeshAgent.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public bool orthographic;
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public int cullingMask = -1;
+		public Color backgroundColor;
+		public CameraClearFlags clearFlags;
+		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
+		public static Camera main { get { return Host.SceneObjects().Where(g => g.active && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled); } }
+		public static Camera mainCamera { get { return main; } }
+		public static Camera[] allCameras { get { return Host.SceneObjects().Where(g => g.active).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled).ToArray(); } }
+		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+		public float pixelWidth { get { return pixelRect.width; } }
+		public float pixelHeight { get { return pixelRect.height; } }
+		public float aspect { get { var p = pixelRect; return p.height == 0 ? 1 : p.width / p.height; } }
+		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+		public Vector3 ScreenToViewportPoint(Vector3 s) { var p = pixelRect; return new Vector3((s.x - p.x) / p.width, (s.y - p.y) / p.height, s.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 v) { var p = pixelRect; return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z); }
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float h = HalfHeight(v.z);
+			return transform.TransformPoint(Unscale(new Vector3((v.x * 2 - 1) * h * aspect, (v.y * 2 - 1) * h, v.z)));
+		}
+		public Vector3 WorldToViewportPoint(Vector3 w)
+		{
+			Vector3 l = Vector3.Scale(transform.lossyScale, transform.InverseTransformPoint(w));
+			float h = HalfHeight(l.z);
+			return h == 0 ? new Vector3(0.5f, 0.5f, l.z) : new Vector3(l.x / (h * aspect) / 2 + 0.5f, l.y / h / 2 + 0.5f, l.z);
+		}
+		Vector3 Unscale(Vector3 l) { var s = transform.lossyScale; return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
+		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
+		public Ray ScreenPointToRay(Vector3 s)
+		{
+			if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), transform.forward);
+			return new Ray(transform.position, ScreenToWorldPoint(new Vector3(s.x, s.y, 1)) - transform.position);
+		}
+		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
+	}
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Collider : Component
+	{
+		public bool enabled = true, isTrigger;
+		public PhysicMaterial material, sharedMaterial;
+		public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
+		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		public Bounds bounds
+		{
+			get
+			{
+				var lb = LocalBounds; var b = new Bounds(transform.TransformPoint(lb.center), Vector3.zero);
+				for (int i = 0; i < 8; i++) b.Encapsulate(transform.TransformPoint(lb.center + Vector3.Scale(lb.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+				return b;
+			}
+		}
+		// Ray against the collider's local box (a sphere is tested as a sphere).
+		public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		{
+			hit = new RaycastHit();
+			var lb = LocalBounds;
+			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+			float t0 = 0, t1 = float.MaxValue;
+			for (int a = 0; a < 3; a++)
+			{
+				float min = lb.min[a], max = lb.max[a];
+				if (Mathf.Abs(d[a]) < 1e-9f) { if (o[a] < min || o[a] > max) return false; continue; }
+				float ta = (min - o[a]) / d[a], tb = (max - o[a]) / d[a];
+				if (ta > tb) { var x = ta; ta = tb; tb = x; }
+				t0 = Mathf.Max(t0, ta); t1 = Mathf.Min(t1, tb);
+				if (t0 > t1) return false;
+			}
+			return Hit(ray, ray.origin + ray.direction * 0 + (transform.TransformPoint(o + d * t0) - ray.origin), distance, out hit);
+		}
+		internal bool Hit(Ray ray, Vector3 offset, float distance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			float dist = offset.magnitude;
+			if (dist > distance) return false;
+			hit.point = ray.origin + offset; hit.distance = dist; hit.collider = this; hit.normal = -ray.direction;
+			return true;
+		}
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center; public float radius = 0.5f;
+		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } }
+		public override bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		{
+			hit = new RaycastHit();
+			var s = transform.lossyScale; float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			Vector3 c = transform.TransformPoint(center), oc = ray.origin - c, d = ray.direction.normalized;
+			float b = Vector3.Dot(oc, d), q = oc.sqrMagnitude - r * r, disc = b * b - q;
+			if (disc < 0) return false;
+			float t = -b - Mathf.Sqrt(disc); if (t < 0) t = -b + Mathf.Sqrt(disc); if (t < 0) return false;
+			return Hit(ray, d * t, distance, out hit);
+		}
+	}
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center; public float radius = 0.5f, height = 2; public int direction = 1;
+		internal override Bounds LocalBounds { get { var s = Vector3.one * radius * 2; s[direction] = Mathf.Max(height, radius * 2); return new Bounds(center, s); } }
+	}
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh; public bool convex;
+		internal override Bounds LocalBounds { get { var m = sharedMesh ?? GetComponent<MeshFilter>()?.sharedMesh; return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one); } }
+	}
+	public class PhysicMaterial : Object { public float dynamicFriction, staticFriction, bounciness; }
+
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity, angularVelocity, centerOfMass;
+		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
+		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
+		public RigidbodyConstraints constraints;
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+		static float Scale(ForceMode m, float mass) { return m == ForceMode.Force ? Time.deltaTime / mass : m == ForceMode.Acceleration ? Time.deltaTime : m == ForceMode.Impulse ? 1 / mass : 1; }
+		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(Vector3 f, ForceMode m) { if (!isKinematic) velocity += f * Scale(m, mass); }
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
+		public void AddRelativeForce(Vector3 f, ForceMode m) { AddForce(transform.TransformDirection(f), m); }
+		public void AddForceAtPosition(Vector3 f, Vector3 p) { AddForce(f); }
+		public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode m) { AddForce(f, m); }
+		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
+		public void AddTorque(Vector3 t, ForceMode m) { if (!isKinematic && !freezeRotation) angularVelocity += t * Scale(m, mass); }
+		public void AddRelativeTorque(Vector3 t) { AddTorque(transform.TransformDirection(t)); }
+		public void AddRelativeTorque(Vector3 t, ForceMode m) { AddTorque(transform.TransformDirection(t), m); }
+		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
+		public void WakeUp() { }
+		internal void Move(float dt)
+		{
+			if (isKinematic) return;
+			transform.position += velocity * dt;
+			if (angularVelocity.sqrMagnitude > 0) transform.rotation = Quaternion.Euler(angularVelocity * Mathf.Rad2Deg * dt) * transform.rotation;
+			velocity *= Mathf.Clamp01(1 - drag * dt); angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
+		}
+	}
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+
+	public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
+	public class Collision
+	{
+		public Collider collider; public Vector3 relativeVelocity; public ContactPoint[] contacts;
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
+		static IEnumerable<Collider> Live() { return Host.SceneObjects().Where(g => g.active).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList(); }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = -5)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (var c in Live()) if (((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(ray, out var h, distance)) hits.Add(h);
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+		public static RaycastHit[] RaycastAll(Vector3 o, Vector3 d, float distance = float.PositiveInfinity, int layerMask = -5) { return RaycastAll(new Ray(o, d), distance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = -5)
+		{
+			var all = RaycastAll(ray, distance, layerMask);
+			hit = all.FirstOrDefault();
+			return all.Length > 0;
+		}
+		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = -5) { return RaycastAll(ray, distance, layerMask).Length > 0; }
+		public static bool Raycast(Vector3 o, Vector3 d, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = -5) { return Raycast(new Ray(o, d), out hit, distance, layerMask); }
+		public static bool Raycast(Vector3 o, Vector3 d, float distance = float.PositiveInfinity, int layerMask = -5) { return Raycast(new Ray(o, d), distance, layerMask); }
+		public static Collider[] OverlapSphere(Vector3 p, float r) { var b = new Bounds(p, Vector3.one * r * 2); return Live().Where(c => c.bounds.Intersects(b)).ToArray(); }
+		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
+		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add((a, b)); else { ignored.Remove((a, b)); ignored.Remove((b, a)); } }
+		static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		// Moves rigidbodies by their velocity, then sends trigger and collision messages where colliders overlap.
+		internal static void Step(float dt)
+		{
+			foreach (var r in Host.SceneObjects().Where(g => g.active).SelectMany(g => g.components.OfType<Rigidbody>()).ToList()) r.Move(dt);
+			var cs = Live().ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < cs.Count; i++)
+				for (int j = i + 1; j < cs.Count; j++)
+				{
+					Collider a = cs[i], b = cs[j];
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b)) || ignored.Contains((b, a))) continue;
+					if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
+				}
+			foreach (var p in now) Notify(p, touching.Contains(p) ? "Stay" : "Enter");
+			foreach (var p in touching.Where(p => !now.Contains(p)).ToList()) if (p.Item1 && p.Item2) Notify(p, "Exit");
+			touching = now;
+		}
+		static void Notify((Collider a, Collider b) p, string phase)
+		{
+			bool trig = p.a.isTrigger || p.b.isTrigger;
+			Tell(p.a, p.b, trig, phase); Tell(p.b, p.a, trig, phase);
+		}
+		static void Tell(Collider self, Collider other, bool trig, string phase)
+		{
+			if (!self || !other) return;
+			object arg = other;
+			if (!trig) arg = new Collision { collider = other, relativeVelocity = (other.attachedRigidbody?.velocity ?? Vector3.zero) - (self.attachedRigidbody?.velocity ?? Vector3.zero), contacts = new[] { new ContactPoint { point = other.bounds.ClosestPoint(self.bounds.center), thisCollider = self, otherCollider = other } } };
+			string m = (trig ? "OnTrigger" : "OnCollision") + phase;
+			self.gameObject.SendMessage(m, arg, SendMessageOptions.DontRequireReceiver);
+			var r = self.attachedRigidbody;
+			if (r != null && r.gameObject != self.gameObject) r.gameObject.SendMessage(m, arg, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	// Moves straight toward its destination at its speed.
+	public class NavMeshAgent : Behaviour
+	{
+		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
+		public bool updateRotation = true, updatePosition = true, autoBraking = true;
+		Vector3? dest; bool stopped;
+		public Vector3 destination { get { return dest ?? transform.position; } set { SetDestination(value); } }
+		public bool SetDestination(Vector3 d) { dest = d; stopped = false; return true; }
+		public bool hasPath { get { return dest.HasValue; } }
+		public bool pathPending { get { return false; } }
+		public float remainingDistance { get { return dest.HasValue ? Vector3.Distance(Flat(transform.position), Flat(dest.Value)) : 0; } }
+		public Vector3 velocity { get; private set; }
+		public void ResetPath() { dest = null; velocity = Vector3.zero; }
+		public void Stop() { stopped = true; velocity = Vector3.zero; }
+		public void Stop(bool b) { Stop(); }
+		public void Resume() { stopped = false; }
+		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
+		internal override void EngineUpdate(float dt)
+		{
+			if (!dest.HasValue || stopped) return;
+			Vector3 to = Flat(dest.Value) - Flat(transform.position);
+			float step = speed * dt, left = Mathf.Max(0, to.magnitude - stoppingDistance);
+			if (left <= 0) { velocity = Vector3.zero; return; }
+			Vector3 move = to.normalized * Mathf.Min(step, left);
+			velocity = dt > 0 ? move / dt : Vector3.zero;
+			if (updatePosition) transform.position += move;
+			if (updateRotation && move.sqrMagnitude > 0) transform.rotation = Quaternion.LookRotation(move);
+		}
+	}
+}
