@@ -47,5 +47,23 @@ public abstract class Fresh : IDisposable
 		Application.persistentDataPath = dataDir;
 	}
 
+	// The first scene's data objects as the Unity scene holds them: PlayerInformation with the shipped
+	// game and font data, DATA and Sound. Returns the PlayerInformation object.
+	protected GameObject Boot()
+	{
+		new GameObject("DATA").AddComponent<DATA>();
+		var sound = new GameObject("Sound").AddComponent<Sound>();
+		sound.Sound_Infos = new List<SoundInfo>();
+		Sound.m = sound;
+		var go = new GameObject("PlayerInformation");
+		go.active = false;
+		var pi = go.AddComponent<PlayerInformation>();
+		pi.GameDataXmlFile = (TextAsset)Resources.Load("GameData");
+		pi.FontDataFile = (TextAsset)Resources.Load("FontData");
+		pi.m_Skin = new GUISkin();
+		go.active = true;
+		return go;
+	}
+
 	public void Dispose() { try { Directory.Delete(dataDir, true); } catch { } }
 }
