@@ -93,8 +93,8 @@ public class ScoreDisplay : MonoBehaviour {
 				if(m_Scores[i] != PlayerInfo.Scores[i])
 				{
 					m_Scores[i] = PlayerInfo.Scores[i];
-					Score_Text[activePlaceIndex].text = "$"+m_Scores[i].ToString();
-					Score_Text[activePlaceIndex].Commit();
+					Score_Text[i].text = "$"+m_Scores[i].ToString();
+					Score_Text[i].Commit();
 				}
 			}
 			

@@ -313,7 +313,7 @@ public class StoreKitListener : MonoBehaviour
 			string[] item_properties = item[1].Split(","[0]);
 			if (item_properties.Length <2) {continue;}
 			foreach (StoreItem SI in PlayerInfo.StoreItems[6]) {
-				if (SI.ToolID!=item_properties[1]) {continue;}
+				if (SI.ToolID!=item_properties[0]) {continue;}
 				PlayerInfo.CajunCoins += SI.CajunCoins_Granted;
 				break;
 			}

@@ -1476,7 +1476,7 @@ public class GatorHunting_Controller : MonoBehaviour
         traps[i].mainObj = (GameObject)Instantiate(gat, pos, Quaternion.identity);
         
         //read attrs for gator type in scene....
-        gatorScript gs = gat.GetComponent<gatorScript>();
+        gatorScript gs = traps[i].mainObj.GetComponent<gatorScript>();
         if(gs != null) {
             gs.startState = gatorScript.gatorStates.deathspin;
             gs.homePos = pos;

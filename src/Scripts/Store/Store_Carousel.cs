@@ -28,7 +28,7 @@ public class Store_Carousel : MonoBehaviour {
   public ScrollText Item_Description;                             // to scroll or not to scroll..That's the real question..
   public ScrollText Item_Name;
   private bool CHANGED_SELECTED = false;                          // did we change it?
-  private bool POPULATING = true;                                 // have we finished it?
+  private bool POPULATING = false;                                 // have we finished it?
   
   public Rect RotateBox;                                          // where are the swipeable bounds?
 

@@ -461,7 +461,7 @@ public class Boat_Controller : MonoBehaviour
     {
 		boatCollision = col;
 
-		col.collider.gameObject.SendMessageUpwards("onStayBoat", gameObject, SendMessageOptions.DontRequireReceiver);
+		col.collider.gameObject.SendMessageUpwards("onHitBoatStay", gameObject, SendMessageOptions.DontRequireReceiver);
 
 		// boat stucker
 		stuckTimer +=Time.deltaTime;
@@ -1900,7 +1900,7 @@ public class Boat_Controller : MonoBehaviour
 				crit = true;
 			}
 			
-			if (player == true && huntController.timerCrit > 0)
+			if (player == true && timerCrit > 0)
 			{
 				crit = true;
 			}
