@@ -152,5 +152,7 @@ public class RESOURCES : MonoBehaviour
     ResourceData resource = DICT[resource_name];
     resource.linkers--;
     DICT[resource_name] = resource;
+    if(resource.linkers == 0)
+      UnloadUnusedAssets.Add(resource_name);
   }
 }

@@ -108,7 +108,7 @@ public class SocialNetworkListener : MonoBehaviour
 				{
 					return;
 				}
-				else if( time_split.Length == 2 )//MINUTES OR SECONDS?
+				else if( time_split.Length >= 2 )//MINUTES OR SECONDS?
 				{
 					score_text += UTILITY.STRING_TO_INT(time_split[0]) + " minutes and " + UTILITY.STRING_TO_INT(time_split[1]) + " seconds";
 				}

@@ -4,7 +4,9 @@ using UnityEngine;
 public static class FacebookAndroid
 {
 	public static bool TestSignsIn, TestPostFails;
-	static FacebookAndroid() { Host.ResetParts += () => TestSignsIn = TestPostFails = false; }
+	// What the game last asked to post: the message (shown as the link's name) and the caption.
+	public static string TestPostedMessage, TestPostedCaption;
+	static FacebookAndroid() { Host.ResetParts += () => { TestSignsIn = TestPostFails = false; TestPostedMessage = TestPostedCaption = null; }; }
 	public static void init(string appId) {}
 	public static void loginWithRequestedPermissions(string[] permissions)
 	{
@@ -12,6 +14,7 @@ public static class FacebookAndroid
 	}
 	public static void showPostMessageDialogWithOptions(string link, string linkName, string linkToImage, string caption)
 	{
+		TestPostedMessage = linkName; TestPostedCaption = caption;
 		if (TestPostFails) Answer("facebookDialogDidFailWithError", "post failed"); else Answer("facebookDialogDidComplete", "");
 	}
 	static void Answer(string method, object arg)

@@ -391,7 +391,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type t) { var o = Load(path); return t.IsInstanceOfType(o) ? o : null; }
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 		public static Object[] LoadAll(string path) { return Host.ResourceObjects.Where(kv => kv.Key.StartsWith(path)).Select(kv => kv.Value).ToArray(); }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
+		public static AsyncOperation UnloadUnusedAssets() { Host.UnusedAssetsUnloads++; return new AsyncOperation { done = true }; }
 		public static void UnloadAsset(Object o) { }
 	}
 }
