@@ -64,6 +64,7 @@ public class Results_2xPopup : MonoBehaviour {
           m_Results.SwamperExperience_Text.Setup((PlayerInfo.SwamperExperience*2).ToString());
         }
         PlayerInfo.CajunCoins -= Required_CajunCoins;
+        DATA.SET("CajunCoins",PlayerInfo.CajunCoins);
         KONTAGENT.Ingame_Purchase(7,"2x",0,10);
 
         StartCoroutine(m_Results.ExperienceGained());

@@ -187,8 +187,12 @@ public class CharacterGenerator
 			Animation animation = root.AddComponent<Animation>();
 			foreach (string s in Collect(currentFieldValues, "@clips", false).Keys)
 			{
-				AnimationClip clip = new AnimationClip();
-				clip.name = s;
+				AnimationClip clip = Resources.Load("clips/" + s) as AnimationClip;
+				if (clip == null)
+				{
+					clip = new AnimationClip();
+					clip.name = s;
+				}
 				animation.AddClip(clip, s);
 			}
 		}
