@@ -62,23 +62,25 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		// Ray against the collider's local box (a sphere is tested as a sphere).
+		// Ray against the collider's box in the world, along its turned and scaled axes (a sphere is tested as a sphere);
+		// an axis scaled to nothing leaves the box flat there.
 		public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
 		{
 			hit = new RaycastHit();
 			var lb = LocalBounds;
-			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+			Vector3 s = transform.lossyScale, c = transform.TransformPoint(lb.center);
 			float t0 = 0, t1 = float.MaxValue;
 			for (int a = 0; a < 3; a++)
 			{
-				float min = lb.min[a], max = lb.max[a];
-				if (Mathf.Abs(d[a]) < 1e-9f) { if (o[a] < min || o[a] > max) return false; continue; }
-				float ta = (min - o[a]) / d[a], tb = (max - o[a]) / d[a];
+				Vector3 u = transform.rotation * (a == 0 ? Vector3.right : a == 1 ? Vector3.up : Vector3.forward);
+				float half = Mathf.Abs(s[a]) * lb.extents[a], p = Vector3.Dot(ray.origin - c, u), q = Vector3.Dot(ray.direction, u);
+				if (Mathf.Abs(q) < 1e-9f) { if (Mathf.Abs(p) > half) return false; continue; }
+				float ta = (-half - p) / q, tb = (half - p) / q;
 				if (ta > tb) { var x = ta; ta = tb; tb = x; }
 				t0 = Mathf.Max(t0, ta); t1 = Mathf.Min(t1, tb);
 				if (t0 > t1) return false;
 			}
-			return Hit(ray, ray.origin + ray.direction * 0 + (transform.TransformPoint(o + d * t0) - ray.origin), distance, out hit);
+			return Hit(ray, ray.direction * t0, distance, out hit);
 		}
 		internal bool Hit(Ray ray, Vector3 offset, float distance, out RaycastHit hit)
 		{
