@@ -10,6 +10,7 @@ public class Metrics : MonoBehaviour {
 	public bool SEND_MESSAGES_ON_LEVEL_LOAD;
 
 	public string Debugstring = string.Empty;
+	public string URL = "http://api.game.example:8080/santaapi/api/json/v2";
 
 	private bool UNABLE_TO_CONNECT = false;
 	private bool FINISHED_WITH_BUFFER = false;
@@ -197,6 +198,7 @@ public class Metrics : MonoBehaviour {
 	public IEnumerator sendFromBuffer(string data)
 	{
 		string[] send_data = data.Split('|');
+		if (send_data.Length < 2) yield break;
 		string value = send_data[0];
 		string timestamp = send_data[1];
 		yield return send(value, timestamp, true);
@@ -217,8 +219,6 @@ public class Metrics : MonoBehaviour {
 				"}" +
 				"}"
 			);
-
-		string URL = "http://api.game.example:8080/santaapi/api/json/v2";
 
 		WWWForm form = new WWWForm();
 		form.AddField("json", jsonString);

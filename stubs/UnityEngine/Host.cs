@@ -65,7 +65,7 @@ namespace UnityEngine
 			foreach (var b in Live()) foreach (var inv in b.invokes.Where(i => i.at <= Time.time).ToList())
 			{
 				if (inv.repeat >= 0) inv.at += Math.Max(inv.repeat, 1e-4f); else b.invokes.Remove(inv);
-				Call(b, inv.method);
+				if (Call(b, inv.method) is IEnumerator ie) b.StartCoroutine(ie);
 			}
 			foreach (var b in Live()) foreach (var r in b.routines.ToList()) if (!r.done && r.Ready()) Step(r);
 			foreach (var c in SceneObjects().Where(g => g._active).SelectMany(g => g.components).ToList()) if (!c.destroyed && !(c is Behaviour bh && !bh.enabled)) c.EngineUpdate(Time.deltaTime);
