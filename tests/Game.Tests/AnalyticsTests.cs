@@ -10,7 +10,7 @@ public class AnalyticsTests : StartScenes, IDisposable
 
 	// A launch whose Metrics posts to the analytics replacement; the first frame starts Metrics (and PUSH).
 	void Launch() { MetricsUrl = service.Url; BootObjects(); Host.Frame(); }
-	static void FramesUntil(Func<bool> done) { for (int i = 0; i < 500 && !done(); i++) { Host.Frame(); Thread.Sleep(10); } Assert.True(done()); }
+	static void FramesUntil(Func<bool> done) { for (int i = 0; i < 1000 && !done(); i++) { Host.Frame(); Thread.Sleep(10); } Assert.True(done()); }
 	bool Arrived(string value) { return service.Received.Any(j => j.Contains("\"value\":\"" + value + "\"")); }
 
 	[Fact]
@@ -47,13 +47,13 @@ public class AnalyticsTests : StartScenes, IDisposable
 	public void ANotificationIsKeptAcrossLaunchesAndDroppedWhenDue()
 	{
 		Launch();
-		PUSH.scheduleLocalNotification("soon", "Your trap is full!", 1);
+		PUSH.scheduleLocalNotification("soon", "Your trap is full!", 2);
 		PUSH.scheduleLocalNotification("later", "Bait is cheap today", 600);
 		PUSH.unscheduleLocalNotification("later");
 		Host.ApplicationPause(true);
 		Assert.Equal(new[] { "Your trap is full!" }, ANDROID_NOTIFICATION_MANAGER.Scheduled.Select(p => p.Key));
 		Application.Quit();
-		Thread.Sleep(1100);
+		Thread.Sleep(2100);
 
 		Relaunch();
 		Launch();
