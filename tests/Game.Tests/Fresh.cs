@@ -48,15 +48,16 @@ public abstract class Fresh : IDisposable
 	}
 
 	// The first scene's data objects as the Unity scene holds them: PlayerInformation with the shipped
-	// game and font data, DATA and Sound. Returns the PlayerInformation object.
+	// game and font data, with DATA and Sound under it (kept across scenes). Returns the PlayerInformation object.
 	protected GameObject Boot()
 	{
-		new GameObject("DATA").AddComponent<DATA>();
-		var sound = new GameObject("Sound").AddComponent<Sound>();
-		sound.Sound_Infos = new List<SoundInfo>();
-		Sound.m = sound;
 		var go = new GameObject("PlayerInformation");
 		go.active = false;
+		new GameObject("DATA").AddComponent<DATA>().transform.parent = go.transform;
+		var sound = new GameObject("Sound").AddComponent<Sound>();
+		sound.transform.parent = go.transform;
+		sound.Sound_Infos = new List<SoundInfo>();
+		Sound.m = sound;
 		var pi = go.AddComponent<PlayerInformation>();
 		pi.GameDataXmlFile = (TextAsset)Resources.Load("GameData");
 		pi.FontDataFile = (TextAsset)Resources.Load("FontData");
