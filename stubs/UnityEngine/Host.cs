@@ -51,7 +51,8 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToList(); }
 		static IEnumerable<MonoBehaviour> Live() { return SceneObjects().Where(g => g._active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awoken).ToList(); }
-		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled) Call(b, m, a); }
+		// As in Unity, no Update, FixedUpdate, LateUpdate or OnGUI before a behaviour's Start.
+		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled && (b.started || m == "OnApplicationPause")) Call(b, m, a); }
 
 		public static void Frame(float seconds = 1f / 30)
 		{

@@ -1,0 +1,63 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests : Fresh
+{
+	GatorHunting_Controller hc;
+	Boat_Controller me;
+
+	// The player goes from the map into a race level: the loading screen loads it and the race counts down.
+	void StartRace(int laps = 2)
+	{
+		Boot();
+		new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
+		RaceScene.Register("Race_Bayou", laps);
+		LoadingScreen.m.LoadingBegins("Race_Bayou", true);
+		RaceScene.UntilStart();
+		hc = RaceScene.Hunt;
+		me = hc.playerBoat;
+	}
+	static int Played(string clip) { return Host.Played.Count(p => p.clip == RaceScene.Clips[clip]); }
+	static bool Shown(string text) { return Object.FindObjectsOfType(typeof(tk2dTextMesh)).Cast<tk2dTextMesh>().Any(t => t.text == text); }
+
+	[Fact]
+	public void ARaceRunsFromTheCountdownThroughCheckpointsAndLapsToThePlayersPlacePayOutAndResults()
+	{
+		StartRace();
+		Assert.Equal((3, 1), (Played("raceReady"), Played("raceStart")));
+		Assert.All(hc.boats, b => Assert.True(b.engineOn));
+
+		RaceScene.Sail(me, RaceScene.Gates[1]);                 // the second gate first: not counted
+		Assert.Equal((-1, 0), (me.checkPoint, me.checkPointsCompleted));
+		RaceScene.Through(me, 0);
+		RaceScene.Sail(me, RaceScene.PickupAt);                 // the race pickup: a speed-up
+		Assert.True(hc.timerSpeedup > 0);
+		Assert.Equal(1, Played("pickup"));
+		RaceScene.Through(me, 1, 2, 3);
+		Assert.Equal((3, 4, 1), (me.checkPoint, me.checkPointsCompleted, me.lapsCompleted));
+		Assert.True(Shown("FINAL LAP!"));
+
+		var rival = hc.boats[1];
+		RaceScene.Through(rival, 0, 1, 2, 3, 0, 1, 2, 3);      // a rival finishes both laps first
+		Assert.True(rival.race_finished);
+		RaceScene.Wait(1);
+		Assert.Equal(1, hc.racePlace[0]);                       // the player is second
+		Assert.Equal(new[] { false, true, false, false }, RaceScene.Score.places.Select(p => p.active));
+
+		RaceScene.Wait(10);
+		RaceScene.Through(me, 0, 1, 2, 3);                      // the player's last lap, ten seconds on
+		Assert.Matches(@"^0:1\d$", RaceScene.TimeText.text);    // the race clock
+		Assert.Matches(@"^00:1\d:\d\d$", PlayerInfo.BestTime);
+		Assert.Equal(GameState.race_over, hc.m_GameState);
+		Assert.True(Shown("RACE OVER"));
+		Assert.Equal(1, PlayerInfo.MyPlace);
+		Assert.Equal(LevelType.Racing, PlayerInfo.Level_Type);
+		Assert.Equal((300, 200), (PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience));   // Race_Bayou's pay for second place
+
+		Host.Run(5.1f, 0.1f);
+		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
+		var places = ((Results_SetPlace)Object.FindObjectOfType(typeof(Results_SetPlace))).places;
+		Assert.Equal(new[] { false, true, false, false }, places.Select(p => p.active));
+	}
+}
