@@ -10,7 +10,7 @@ public static class RaceScene
 {
 	// The course: a square loop; the gates' centres, the finish last.
 	public static readonly Vector3[] Gates = { new Vector3(0, 0, 20), new Vector3(20, 0, 20), new Vector3(20, 0, 0), new Vector3(0, 0, 0) };
-	public static readonly Vector3 PickupAt = new Vector3(10, 0, 20);
+	public static readonly Vector3 PickupAt = new Vector3(5, 0, 20);
 	public static GatorHunting_Controller Hunt { get { return GameObject.Find("gatorHuntManager").GetComponent<GatorHunting_Controller>(); } }
 	public static ScoreDisplay Score;
 	public static tk2dTextMesh TimeText;

@@ -41,7 +41,7 @@ public class RaceTests : Fresh
 		var rival = hc.boats[1];
 		RaceScene.Through(rival, 0, 1, 2, 3, 0, 1, 2, 3);      // a rival finishes both laps first
 		Assert.True(rival.race_finished);
-		RaceScene.Wait(1);
+		RaceScene.Wait(1.2f);                                   // places are reckoned each second
 		Assert.Equal(1, hc.racePlace[0]);                       // the player is second
 		Assert.Equal(new[] { false, true, false, false }, RaceScene.Score.places.Select(p => p.active));
 
@@ -59,5 +59,66 @@ public class RaceTests : Fresh
 		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
 		var places = ((Results_SetPlace)Object.FindObjectOfType(typeof(Results_SetPlace))).places;
 		Assert.Equal(new[] { false, true, false, false }, places.Select(p => p.active));
+	}
+
+	[Fact]
+	public void CheckpointsCountOnlyInTheirOrderStartingAfterTheFinishLine()
+	{
+		StartRace();
+		int[] gates = { 3, 1, 0, 0, 2, 1, 3, 2 };              // start line, too early, in order, again, skipped, in order, skipped, in order
+		int[] counted = { 0, 0, 1, 1, 1, 2, 2, 3 };
+		for (int i = 0; i < gates.Length; i++)
+		{
+			RaceScene.Through(me, gates[i]);
+			Assert.Equal(counted[i], me.checkPointsCompleted);
+		}
+		Assert.Equal((2, 0), (me.checkPoint, me.lapsCompleted));
+	}
+
+	[Fact]
+	public void LapsCountAtTheFinishLineAndTheLastOneEndsThePlayersRace()
+	{
+		StartRace(3);
+		RaceScene.Through(me, 0, 1, 2, 3);
+		Assert.Equal(1, me.lapsCompleted);
+		Assert.True(Shown("LAP 2"));
+		RaceScene.Through(me, 0, 1, 2, 3);
+		Assert.True(Shown("FINAL LAP!"));
+		Assert.Equal(GameState.race_racing, hc.m_GameState);
+		RaceScene.Through(me, 0, 1, 2, 3);
+		Assert.Equal((3, true, false), (me.lapsCompleted, me.race_finished, me.engineOn));
+		Assert.Equal(GameState.race_over, hc.m_GameState);
+		RaceScene.Through(me, 0, 1, 2, 3);                      // gates after the finish count no more
+		Assert.Equal((12, 3, 0), (me.checkPointsCompleted, me.lapsCompleted, PlayerInfo.MyPlace));
+		Assert.Equal((1, 1), (Played("raceEnd"), Played("crowdWin")));
+	}
+
+	[Fact]
+	public void PlacesGoByGatesPassedThenByNearnessToTheNextGate()
+	{
+		StartRace();
+		var b = hc.boats;
+		RaceScene.Through(me, 0);
+		RaceScene.Wait(1.2f);                                   // places are reckoned each second
+		Assert.Equal(0, hc.racePlace[0]);
+		Assert.Equal(new[] { true, false, false, false }, RaceScene.Score.places.Select(p => p.active));
+		RaceScene.Through(b[1], 0, 1);                          // two gates: ahead of the player
+		RaceScene.Through(b[2], 0);
+		RaceScene.Sail(b[2], new Vector3(16, 0, 20));           // one gate, nearer the next than the player
+		RaceScene.Wait(1.2f);                                   // places are reckoned each second
+		Assert.Equal(new[] { 2, 0, 1, 3 }, hc.racePlace);
+		Assert.Equal(new[] { false, false, true, false }, RaceScene.Score.places.Select(p => p.active));
+	}
+
+	[Theory]
+	[InlineData(0, 400, 300)]
+	[InlineData(3, 100, 50)]
+	public void ThePlayersFinishingPlacePaysFromTheLevelsTable(int rivalsFirst, int bucks, int xp)
+	{
+		StartRace(1);
+		for (int i = 1; i <= rivalsFirst; i++) RaceScene.Through(hc.boats[i], 0, 1, 2, 3);
+		RaceScene.Through(me, 0, 1, 2, 3);
+		Host.Run(0.5f, 0.1f);
+		Assert.Equal((rivalsFirst, bucks, xp), (PlayerInfo.MyPlace, PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience));
 	}
 }
