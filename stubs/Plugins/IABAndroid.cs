@@ -6,7 +6,7 @@ using UnityEngine;
 public static class IABAndroid
 {
 	public static void init(string publicKey) {}
-	public static void purchaseProduct(string productId) { IABAndroidManager.Unpaid(productId); }
+	public static void purchaseProduct(string productId) { if (!Host.BillingWaits) IABAndroidManager.Unpaid(productId); }
 	public static void restoreTransactions() { IABAndroidManager.Restored(); }
 }
 
