@@ -4,7 +4,8 @@ using Xunit;
 
 // The store as a player taps through it. The Store scene is built as the Unity scene holds it: a GUI camera, INPUT,
 // the carousel with its item prefab, tabs, item info popup, message popups with their buttons, texts; touch targets
-// have colliders. Buttons sit under the carousel (they report upwards to it) on its turning axis.
+// have colliders. Buttons sit under the carousel (they report upwards to it) on its turning axis; the orthographic
+// camera stands far back, as the popups under the turning carousel wander in depth.
 public class StoreTests : Fresh
 {
 	Camera cam;
@@ -18,6 +19,8 @@ public class StoreTests : Fresh
 		new GameObject("StoreKitListener").AddComponent<StoreKitListener>();
 		PlayerInfo.Tutorial_Level = PlayerInfo.MAX_TUTORIAL + 1;
 		PlayerInfo.Level = level; PlayerInfo.CajunCoins = coins; PlayerInfo.SwampBucks = bucks;
+		DATA.SET("Tutorial_Level", PlayerInfo.Tutorial_Level); DATA.SET("Level", level); DATA.SET("CajunCoins", coins); DATA.SET("SwampBucks", bucks);
+		DATA.SaveData();
 		Host.Scene("Store", BuildStore);
 		Host.Frame();
 	}
@@ -51,7 +54,7 @@ public class StoreTests : Fresh
 	void BuildStore()
 	{
 		var eye = new GameObject("GUI Camera") { tag = "MainCamera" };
-		cam = eye.AddComponent<Camera>(); cam.orthographic = true; eye.transform.position = new Vector3(0, 0, -10);
+		cam = eye.AddComponent<Camera>(); cam.orthographic = true; eye.transform.position = new Vector3(0, 0, -100);
 		new GameObject("INPUT").AddComponent<INPUT>();
 		var go = Obj("Carousel", null, Vector3.up);
 		go.active = false;
@@ -137,5 +140,159 @@ public class StoreTests : Fresh
 		Assert.Equal(Displayed(1), ItemsShown(1));
 		Host.Key(KeyCode.Escape); Host.Frames(2);
 		Assert.Equal("YourCamp", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TappingAnItemShowsItsInfoAndCancelClosesIt()
+	{
+		Launch(1, 0, 500);
+		Open(3, 2);                                                                           // the shotgun in front
+		TapFrontItem(); Host.Frame();
+		Assert.Equal(0, store.item_info_popup.transform.position.x);
+		Assert.Contains("Shotgun", Host.GUIDrawn);
+		Assert.Contains(PlayerInfo.StoreItems[3][2].Desc, Host.GUIDrawn);
+		Assert.Contains(Host.GUIDrawn, t => t.StartsWith("Requires Level:\nDamage:"));
+		Press("cancel");
+		Assert.Equal(50, store.item_info_popup.transform.position.x, 3);
+		Assert.False(store.POPUP);
+	}
+
+	[Fact]
+	public void ThePurchaseButtonBuysTheItemInFront()
+	{
+		Launch(2, 0, 500);
+		Open(0, 2);                                                                           // the bass boat: 500 bucks
+		Buy();
+		Assert.Equal(0, PlayerInfo.SwampBucks);
+		Assert.True(GameObject.Find("0-2").transform.Find("Owned").gameObject.active);      // the carousel shows it owned
+		Reload();
+		Assert.Equal((0, "0,0,0,0,0", 2), (PlayerInfo.SwampBucks, PlayerInfo.PlayerOwnedItems["00000000-0000-0000-0000-000000000002"], PlayerInfo.CurrentBoatIndex));
+	}
+
+	// Each tab's effect, as a later launch loads it: the building shown in camp, the trap put in a free slot, the gun
+	// equipped, the clothes owned, the character's config wearing the new hat; the price taken in bucks or coins.
+	[Theory]
+	[InlineData(1, 7, "camp=House:1|Shop:0|Dock:0|")]
+	[InlineData(2, 6, ";0,5,-1,-1,-1,-1;")]
+	[InlineData(3, 0, ";0,-1,-1,-1,-1,-1;3;")]
+	[InlineData(4, 1, "")]
+	[InlineData(5, 4, "|swamppeople|male|skinwhite|cap_camo|jeans_blue|tank_black|head1")]
+	public void BuyingSavesTheTabsEffect(int tab, int item, string saved)
+	{
+		Launch(9, 100, 5000);
+		Open(tab, item);
+		Buy();
+		var si = PlayerInfo.StoreItems[tab][item];
+		Reload();
+		DATA.GET("Camp_Buildings", out string camp);
+		Assert.Contains(saved, "camp=" + camp + " equipped=" + string.Join(";", PlayerInfo.PlayerEquippedItems) + " character=" + PlayerInfo.PlayerOwnedCharacters[0]);
+		Assert.Equal((100 - si.CajunCoin_Cost, 5000 - si.SwampBuck_Cost), (PlayerInfo.CajunCoins, PlayerInfo.SwampBucks));
+		Assert.Equal(si.Quantity.ToString(), PlayerInfo.PlayerOwnedItems[si.ToolID]);
+	}
+
+	[Theory]
+	[InlineData(0, 0, 3, 50, 0, "NotEnoughLevels")]                                        // airboat: level 4, 20 coins
+	[InlineData(0, 0, 4, 19, 0, "NotEnoughCoins")]
+	[InlineData(0, 2, 9, 0, 499, "NotEnoughBucks")]                                        // bass boat: 500 bucks
+	[InlineData(6, 4, 9, 9, 0, "NotEnoughCoins")]                                          // 1000 bucks for 10 coins
+	public void ARefusalShowsItsPopupAndLeavesTheMoneyAlone(int tab, int item, int level, int coins, int bucks, string popup)
+	{
+		Launch(level, coins, bucks);
+		Open(tab, item);
+		Buy();
+		var shown = (Transform)typeof(Store_Carousel).GetField("Popup_" + popup).GetValue(store);
+		Assert.True(Shown(shown));
+		Assert.Equal((coins, bucks), (PlayerInfo.CajunCoins, PlayerInfo.SwampBucks));
+		Assert.DoesNotContain(PlayerInfo.StoreItems[tab][item].ToolID, PlayerInfo.PlayerOwnedItems.Keys);
+		Press(popup.ToLower());
+		Assert.False(Shown(shown) || store.POPUP);
+		Reload();
+		Assert.Equal((coins, bucks), (PlayerInfo.CajunCoins, PlayerInfo.SwampBucks));
+	}
+
+	[Fact]
+	public void TrapsStackUpTo99()
+	{
+		Launch(9, 10, 0);
+		PlayerInfo.PlayerOwnedItems["00000002-0000-0000-0000-000000000007"] = "90";
+		Open(2, 7);                                                                           // beef traps: 5 for 3 coins
+		Buy();
+		Assert.Equal(("95", 7), (PlayerInfo.PlayerOwnedItems["00000002-0000-0000-0000-000000000007"], PlayerInfo.CajunCoins));
+		Buy();
+		Assert.True(Shown(store.Popup_NotEnoughRoom));
+		Assert.Equal(("95", 7), (PlayerInfo.PlayerOwnedItems["00000002-0000-0000-0000-000000000007"], PlayerInfo.CajunCoins));
+	}
+
+	[Fact]
+	public void CoinsTradeForBucks()
+	{
+		Launch(1, 15, 20);
+		Open(6, 4);                                                                           // bundle of bucks: 1000 for 10 coins
+		Buy();
+		Reload();
+		Assert.Equal((5, 1020), (PlayerInfo.CajunCoins, PlayerInfo.SwampBucks));
+	}
+
+	[Fact]
+	public void UnpaidPurchaseFailsThenAPaidOneGrantsThePackOnceAndRestoreGrantsItAgain()
+	{
+		Launch(1, 0, 0);
+		Open(6, 1);                                                                           // bag of coins: 110 coins
+		Buy();
+		Assert.True(Shown(store.Popup_Failed) && !Shown(store.Popup_Processing));
+		Assert.Equal(0, PlayerInfo.CajunCoins);
+		Press("failure");
+		Assert.False(Shown(store.Popup_Failed) || store.POPUP);
+		IABAndroidManager.TestRaisePurchaseSucceeded("f8dcbb5b_3ba7_46ff_ad40_e702a6e78a2b");
+		Host.Frame();
+		Assert.True(Shown(store.Popup_Success));
+		Press("success");
+		Reload();
+		DATA.GET("transactions", out string log);
+		Assert.Equal((110, "|1:f8dcbb5b-3ba7-46ff-ad40-e702a6e78a2b,1"), (PlayerInfo.CajunCoins, log));
+		new GameObject("StoreKitListener").AddComponent<StoreKitListener>();
+		Host.Frame();
+		StoreKitListener.m.RestoreTransactions();
+		Assert.Equal(220, PlayerInfo.CajunCoins);
+	}
+
+	[Fact]
+	public void AnUnansweredPurchaseShowsTheTimeoutAfter60Seconds()
+	{
+		Launch(1, 0, 0);
+		Host.BillingWaits = true;
+		Open(6, 0);
+		Buy();
+		Assert.True(Shown(store.Popup_Processing));
+		Host.Run(58, 0.5f);
+		Assert.False(Shown(store.Popup_Timeout));
+		Host.Run(2, 0.5f);
+		Assert.True(Shown(store.Popup_Timeout) && !Shown(store.Popup_Processing));
+		Press("timeout");
+		Assert.False(Shown(store.Popup_Timeout) || store.POPUP);
+		Assert.Equal(0, PlayerInfo.CajunCoins);
+	}
+
+	[Fact]
+	public void PremiumPopupOpensTheStoreOnItsItem()
+	{
+		Launch(1, 0, 500);
+		// the camp's promotion slides in; its Premium button reports to Premium_Popup
+		cam = new GameObject("Camp Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		cam.orthographic = true; cam.transform.position = new Vector3(0, 0, -100);
+		new GameObject("INPUT").AddComponent<INPUT>();
+		var promo = Obj("Premium_Popup", null, Vector3.zero);
+		promo.active = false;
+		var premium = promo.AddComponent<Premium_Popup>();
+		premium.Popup = Obj("Popup", promo.transform, new Vector3(0, -8, 0)).transform;
+		premium.Destination = Obj("Destination", promo.transform, new Vector3(0, -3, 0)).transform;
+		Button("Premium", premium.Popup, 0);
+		promo.active = true;
+		LoadingScreen.m.LoadingFinished();                                                    // the camp is ready
+		Host.Run(3);
+		Press("Premium");
+		Host.Frames(30);
+		Assert.Equal("Store", Application.loadedLevelName);
+		Assert.Contains("Airboat", Host.GUIDrawn);                                            // the first boat not owned with a coin price
 	}
 }

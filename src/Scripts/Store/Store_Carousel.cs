@@ -623,6 +623,7 @@ public class Store_Carousel : MonoBehaviour {
           if(PlayerInfo.Last_Store_Tab == 0) {                              // Boats equip them also!
             quantity = UTILITY.INT_ARRAY_TO_STRING(new int[5]);
             PlayerInfo.CurrentBoatIndex = ip.number;
+            DATA.SET("CurrentBoatIndex", PlayerInfo.CurrentBoatIndex);
           } else if(PlayerInfo.Last_Store_Tab == 1) {                       // Camp shit has to be set index
             Debug.Log("IP NUMBER IS "+ip.number);
             int real_index = PlayerInfo.StoreItems[PlayerInfo.Last_Store_Tab].Count-1 - ip.number;
@@ -696,6 +697,7 @@ public class Store_Carousel : MonoBehaviour {
               DATA.SET("PlayerOwnedCharacters", UTILITY.STRING_ARRAY_TO_STRING(PlayerInfo.PlayerOwnedCharacters.ToArray()));
             }
           }
+          DATA.SET("PlayerEquippedItems", UTILITY.STRING_ARRAY_TO_STRING(PlayerInfo.PlayerEquippedItems.ToArray()));
 
           PlayerInfo.SwampBucks -= store_item.SwampBuck_Cost;
           DATA.SET("SwampBucks", PlayerInfo.SwampBucks);
