@@ -117,7 +117,7 @@ public class StoreTests : Fresh
 		Launch(9, 0, 500);
 		Open(0);
 		Assert.Equal(Displayed(0), ItemsShown(0));
-		Assert.Contains("Jon Boat", Host.GUIDrawn.ToArray());                         // the front item: the last shown
+		Assert.Contains("Jon Boat", Host.GUIDrawn);                         // the front item: the last shown
 		for (int tab = 1; tab < 6; tab++)
 		{
 			Tap(store.tab_info[tab].off.transform.position);
@@ -125,12 +125,12 @@ public class StoreTests : Fresh
 			Assert.Equal(Displayed(tab), ItemsShown(tab));
 			Assert.True(store.tab_info[tab].on.active && !store.tab_info[tab].off.active && store.tab_info[0].off.active);
 		}
-		Assert.Contains("White Tank Top", Host.GUIDrawn.ToArray());
+		Assert.Contains("White Tank Top", Host.GUIDrawn);
 		var s = cam.WorldToScreenPoint(new Vector3(3, -0.5f, 0));                         // swipe right to left below the items
 		Host.Touch(s.x, s.y, TouchPhase.Began); Host.Frame();
 		Host.Touch(s.x - 70, s.y, TouchPhase.Moved); Host.Frame();
 		Host.Touch(s.x - 70, s.y, TouchPhase.Ended); Host.Frames(3);
-		Assert.Contains("Camo Tank Top", Host.GUIDrawn.ToArray());
+		Assert.Contains("Camo Tank Top", Host.GUIDrawn);
 		Press("coins");
 		Host.Frames(30);
 		Assert.Equal(Displayed(6), ItemsShown(6));
