@@ -66,7 +66,6 @@ namespace UnityEngine
 		public virtual bool Raycast(Ray ray, out RaycastHit hit, float distance)
 		{
 			hit = new RaycastHit();
-			var s = transform.lossyScale; if (s.x == 0 || s.y == 0 || s.z == 0) return false;   // a box scaled to nothing is not hit
 			var lb = LocalBounds;
 			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
 			float t0 = 0, t1 = float.MaxValue;
