@@ -65,7 +65,7 @@ namespace UnityEngine
 			foreach (var b in Live()) foreach (var inv in b.invokes.Where(i => i.at <= Time.time).ToList())
 			{
 				if (inv.repeat >= 0) inv.at += Math.Max(inv.repeat, 1e-4f); else b.invokes.Remove(inv);
-				Call(b, inv.method);
+				if (Call(b, inv.method) is IEnumerator ie) b.StartCoroutine(ie);
 			}
 			foreach (var b in Live()) foreach (var r in b.routines.ToList()) if (!r.done && r.Ready()) Step(r);
 			foreach (var c in SceneObjects().Where(g => g._active).SelectMany(g => g.components).ToList()) if (!c.destroyed && !(c is Behaviour bh && !bh.enabled)) c.EngineUpdate(Time.deltaTime);
@@ -391,7 +391,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type t) { var o = Load(path); return t.IsInstanceOfType(o) ? o : null; }
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 		public static Object[] LoadAll(string path) { return Host.ResourceObjects.Where(kv => kv.Key.StartsWith(path)).Select(kv => kv.Value).ToArray(); }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
+		public static AsyncOperation UnloadUnusedAssets() { Host.UnusedAssetsUnloads++; return new AsyncOperation { done = true }; }
 		public static void UnloadAsset(Object o) { }
 	}
 }
