@@ -51,15 +51,20 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToList(); }
 		static IEnumerable<MonoBehaviour> Live() { return SceneObjects().Where(g => g._active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awoken).ToList(); }
-		// As in Unity, no Update, FixedUpdate, LateUpdate or OnGUI before a behaviour's Start.
-		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled && (b.started || m == "OnApplicationPause")) Call(b, m, a); }
+		static bool Runs(MonoBehaviour b) { return !b.destroyed && b.go._active && b.enabled; }
+		static void StartIt(MonoBehaviour b) { b.started = true; var r = Call(b, "Start"); if (r is IEnumerator e) b.StartCoroutine(e); }
+		// As in Unity, a behaviour's Start comes before its first Update, FixedUpdate, LateUpdate or OnGUI.
+		static void Each(string m, params object[] a)
+		{
+			foreach (var b in Live()) if (Runs(b)) { if (!b.started && m != "OnApplicationPause") StartIt(b); if (Runs(b)) Call(b, m, a); }
+		}
 
 		public static void Frame(float seconds = 1f / 30)
 		{
 			Time.deltaTime = seconds * Time.timeScale; Time.time += Time.deltaTime; Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += seconds; Time.frameCount++;
 			DoLoad();
-			foreach (var b in Live()) if (!b.started && !b.destroyed && b.go._active && b.enabled) { b.started = true; var r = Call(b, "Start"); if (r is IEnumerator e) b.StartCoroutine(e); }
+			foreach (var b in Live()) if (!b.started && Runs(b)) StartIt(b);
 			Each("FixedUpdate");
 			Physics.Step(Time.deltaTime);
 			Each("Update");
