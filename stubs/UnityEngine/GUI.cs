@@ -30,9 +30,9 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Draw(text); }
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { Host.GUIScrolls.Add(scrollPosition); return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void BeginArea(Rect screenRect) { }
+		public static void BeginArea(Rect screenRect) { Host.GUIAreas.Add(screenRect); }
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
@@ -75,19 +75,22 @@ namespace UnityEngine
 	{
 		// The texts drawn by OnGUI in the last frame (labels, boxes, buttons, text fields).
 		public static List<string> GUIDrawn = new List<string>();
+		// The last frame's GUILayout areas and scroll view positions.
+		public static List<Rect> GUIAreas = new List<Rect>();
+		public static List<Vector2> GUIScrolls = new List<Vector2>();
 		internal static string clickNext;
 		internal static iPhoneKeyboard keyboard;
 		// In the next frame, a GUI button with this label answers true.
 		public static void ClickButton(string label) { clickNext = label; }
 		// What the player types into the keyboard opened last; done closes it.
 		public static void TypeText(string text, bool done = false) { if (keyboard != null) { keyboard.text = text; keyboard.done = done; } }
-		internal static void GUI_BeginFrame() { GUIDrawn.Clear(); GUI.click = clickNext; clickNext = null; }
+		internal static void GUI_BeginFrame() { GUIDrawn.Clear(); GUIAreas.Clear(); GUIScrolls.Clear(); GUI.click = clickNext; clickNext = null; }
 		internal static void GUI_EndFrame() { GUI.click = null; }
 		static readonly bool guiHooked = HookGUI();
 		static bool HookGUI()
 		{
 			FrameGUI += sendOnGUI => { GUI_BeginFrame(); sendOnGUI(); GUI_EndFrame(); };
-			ResetParts += () => { GUIDrawn.Clear(); clickNext = GUI.click = null; keyboard = null; GUI.enabled = true; GUI.skin = null; GUI.color = Color.white; };
+			ResetParts += () => { GUIDrawn.Clear(); GUIAreas.Clear(); GUIScrolls.Clear(); clickNext = GUI.click = null; keyboard = null; GUI.enabled = true; GUI.skin = null; GUI.color = Color.white; };
 			return true;
 		}
 	}

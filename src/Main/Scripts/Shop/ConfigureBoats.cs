@@ -635,6 +635,7 @@ public class ConfigureBoats : MonoBehaviour
 					Stats[current_upgrade_index] += 1;
 					WriteStats();
 					PlayerInfo.SwampBucks -= Current_Cost;
+					DATA.SET("SwampBucks", PlayerInfo.SwampBucks);
 				
 					// HURRAY WE GOT A LEVEL UP
 					if (Stats[current_upgrade_index] < MaxStats[current_upgrade_index])
