@@ -51,7 +51,8 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToList(); }
 		static IEnumerable<MonoBehaviour> Live() { return SceneObjects().Where(g => g._active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awoken).ToList(); }
-		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled) Call(b, m, a); }
+		// Per-frame messages go only to started behaviours: one made during this frame waits for its Start.
+		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled && b.started) Call(b, m, a); }
 
 		public static void Frame(float seconds = 1f / 30)
 		{
@@ -90,7 +91,7 @@ namespace UnityEngine
 			foreach (var b in SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) if (!b.destroyed) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 
-		public static void ApplicationPause(bool pause) { Each("OnApplicationPause", pause); }
+		public static void ApplicationPause(bool pause) { foreach (var b in Live()) Call(b, "OnApplicationPause", pause); }
 		internal static void Log(string kind, object m) { string s = kind + m; LogLines.Add(s); if (EchoLog) Console.WriteLine(s); }
 
 		internal static Type FindType(string n) { return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n)).FirstOrDefault(t => t != null); }
