@@ -116,8 +116,7 @@ public class BoatsTests : GuiScene
 		Assert.True(boats.BuyNow_Background.active);
 		Tap(buyNow);
 		Assert.Equal("Store", Application.loadedLevelName);
-		Assert.Equal(0, PlayerInfo.Last_Store_Tab);
-		Assert.Equal(3, PlayerInfo.CurrentBoatIndex);
+		Assert.Equal((0, 3), (PlayerInfo.Last_Store_Tab, PlayerInfo.CurrentBoatIndex));
 	}
 
 	[Fact]
@@ -128,8 +127,6 @@ public class BoatsTests : GuiScene
 		BoatsScene();
 		Tap(upgrade[3]);
 		Tap(yes); Tap(yes); Tap(yes);                       // 100 + 200 + 300; the Jon boat's table ends there
-		Assert.Equal(400, PlayerInfo.SwampBucks);
-		Assert.NotEqual(Vector3.zero, boats.Boat_Popup.position);
 		Tap(upgrade[3]);
 		Assert.NotEqual(Vector3.zero, boats.Boat_Popup.position);      // full: no further offer
 		Assert.Equal((400, "0,0,0,3,0"), (PlayerInfo.SwampBucks, PlayerInfo.PlayerOwnedItems[Jon]));

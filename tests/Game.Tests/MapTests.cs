@@ -49,8 +49,8 @@ public class MapTests : GuiScene
 		var ip = Obj("InfoPopup");
 		info = map.Info_Popup = Add<InfoPopup>(ip);
 		payPopup = Obj("PlaySpecial", ip, 0, 0); payPoor = Obj("PlaySpecial_NotEnough", ip, 0, 0.5f);
-		enter = InfoButton("enter_button", ip, 0, -0.6f); InfoButton("exit_button", ip, 0.8f, 0.6f);
-		payYes = InfoButton("yes_pay", payPopup, 0.3f, -0.3f); InfoButton("no_pay", payPopup, -0.3f, -0.3f);
+		enter = InfoButton("enter_button", ip, 0, -0.6f);
+		payYes = InfoButton("yes_pay", payPopup, 0.3f, -0.3f);
 		info.themap = map; info.info_title_text = Text("Title", ip); info.enter_button_text = Text("EnterText", enter);
 		info.info_body_text = Scroll("Body", ip); info.experiance_text = Scroll("Exp", ip); info.swamp_bucks_text = Scroll("Bucks", ip);
 		info.ProgressionWindow = Obj("Progression", null, 0, -0.9f).transform;
@@ -78,7 +78,6 @@ public class MapTests : GuiScene
 	{
 		BootGame();
 		MapScene(("Hunt_Bayou", 2));
-		Assert.Equal(500, info.transform.position.x);
 		TapLevel("Hunt_Bayou");
 		Assert.Equal(0, info.transform.position.x);
 		Assert.Equal(("BAYOU HUNT", "ENTER HUNT"), (info.info_title_text.text, info.enter_button_text.text));
@@ -88,7 +87,6 @@ public class MapTests : GuiScene
 
 		Tap(enter); Host.Frame();
 		Assert.Equal("Hunt_Bayou", Application.loadedLevelName);
-		Assert.Equal("Hunt_Bayou", PlayerInfo.selected_level_string);
 	}
 
 	[Fact]

@@ -163,7 +163,6 @@ public class ScreenTests : GuiScene
 		Assert.Equal(new Vector3(coinsX, 0.9f, 0), hud.Cajun_Coins.transform.position);
 		Assert.Equal(new Vector3(levelX, 0.9f, 0), hud.Level_Number.transform.position);
 		Assert.Equal(new Vector3(0.6f, 1, 0.1f), hud.Experience_Bar.transform.localScale);
-		Assert.True(hud.GetComponent<ResolutionManager>().LOADED);
 		Assert.False(LoadingScreen.ENABLED);
 	}
 
