@@ -5,7 +5,7 @@ public class MapTests : GuiScene
 {
 	TheMap map;
 	InfoPopup info;
-	GameObject rig, manager, help, store, unlock, yes, unlockPopup, notEnough, campPopup, campYes, campNo, campIcon, enter, payYes, payPopup, payPoor;
+	GameObject rig, manager, help, store, unlock, yes, unlockPopup, notEnough, campPopup, campYes, campNo, campIcon, enter, exit, payYes, payPopup, payPoor;
 
 	GameObject InfoButton(string name, GameObject parent, float x, float y)
 	{
@@ -50,6 +50,8 @@ public class MapTests : GuiScene
 		info = map.Info_Popup = Add<InfoPopup>(ip);
 		payPopup = Obj("PlaySpecial", ip, 0, 0); payPoor = Obj("PlaySpecial_NotEnough", ip, 0, 0.5f);
 		enter = InfoButton("enter_button", ip, 0, -0.6f);
+		exit = Obj("exit_button", ip, 0.8f, 0.6f); Add<BoxCollider>(exit, b => b.size = new Vector3(0.2f, 0.2f, 1));
+		Add<InfoButton_On>(exit, b => { b.Info_Popup = info; b.off = Obj("exit_off", ip, 0.8f, 0.6f); });
 		payYes = InfoButton("yes_pay", payPopup, 0.3f, -0.3f);
 		info.themap = map; info.info_title_text = Text("Title", ip); info.enter_button_text = Text("EnterText", enter);
 		info.info_body_text = Scroll("Body", ip); info.experiance_text = Scroll("Exp", ip); info.swamp_bucks_text = Scroll("Bucks", ip);
@@ -84,7 +86,11 @@ public class MapTests : GuiScene
 		Assert.Contains("Trap and catch gators in the bayou.", Host.GUIDrawn);
 		Assert.Contains("150", Host.GUIDrawn);    // XP for first place
 		Assert.Contains("200", Host.GUIDrawn);    // bucks for first place
+		Tap(exit);
+		Assert.Equal(500, info.transform.position.x);
+		Assert.False(exit.active);
 
+		TapLevel("Hunt_Bayou");
 		Tap(enter); Host.Frame();
 		Assert.Equal("Hunt_Bayou", Application.loadedLevelName);
 	}
