@@ -56,7 +56,7 @@ namespace UnityEngine
 		// As in Unity, a behaviour's Start comes before its first Update, FixedUpdate, LateUpdate or OnGUI.
 		static void Each(string m, params object[] a)
 		{
-			foreach (var b in Live()) if (Runs(b)) { if (!b.started && m != "OnApplicationPause") StartIt(b); if (Runs(b)) Call(b, m, a); }
+			foreach (var b in Live()) if (Runs(b)) { if (!b.started) StartIt(b); if (Runs(b)) Call(b, m, a); }
 		}
 
 		public static void Frame(float seconds = 1f / 30)
@@ -96,7 +96,7 @@ namespace UnityEngine
 			foreach (var b in SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) if (!b.destroyed) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 
-		public static void ApplicationPause(bool pause) { Each("OnApplicationPause", pause); }
+		public static void ApplicationPause(bool pause) { foreach (var b in Live()) Call(b, "OnApplicationPause", pause); }
 		internal static void Log(string kind, object m) { string s = kind + m; LogLines.Add(s); if (EchoLog) Console.WriteLine(s); }
 
 		internal static Type FindType(string n) { return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n)).FirstOrDefault(t => t != null); }
