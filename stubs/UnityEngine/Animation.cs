@@ -10,6 +10,15 @@ namespace UnityEngine
 	{
 		public float length { get; internal set; }
 		public WrapMode wrapMode;
+		// A curve makes the clip at least as long as its last key.
+		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve) { foreach (var k in curve.keys) length = Mathf.Max(length, k.time); }
+	}
+	public struct Keyframe { public float time, value; public Keyframe(float time, float value) { this.time = time; this.value = value; } }
+	public sealed class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd)); }
 	}
 
 	public sealed class AnimationState

@@ -51,14 +51,20 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToList(); }
 		static IEnumerable<MonoBehaviour> Live() { return SceneObjects().Where(g => g._active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awoken).ToList(); }
-		static void Each(string m, params object[] a) { foreach (var b in Live()) if (!b.destroyed && b.go._active && b.enabled) Call(b, m, a); }
+		static void Each(string m, params object[] a) { foreach (var b in Live()) if (Begin(b) && !b.destroyed && b.go._active && b.enabled) Call(b, m, a); }
+		// Start runs once, before any other per-frame message of the behaviour.
+		static bool Begin(MonoBehaviour b)
+		{
+			if (!b.started && !b.destroyed && b.go._active && b.enabled) { b.started = true; var r = Call(b, "Start"); if (r is IEnumerator e) b.StartCoroutine(e); }
+			return b.started;
+		}
 
 		public static void Frame(float seconds = 1f / 30)
 		{
 			Time.deltaTime = seconds * Time.timeScale; Time.time += Time.deltaTime; Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += seconds; Time.frameCount++;
 			DoLoad();
-			foreach (var b in Live()) if (!b.started && !b.destroyed && b.go._active && b.enabled) { b.started = true; var r = Call(b, "Start"); if (r is IEnumerator e) b.StartCoroutine(e); }
+			foreach (var b in Live()) Begin(b);
 			Each("FixedUpdate");
 			Physics.Step(Time.deltaTime);
 			Each("Update");

@@ -78,7 +78,8 @@ namespace UnityEngine
 				t0 = Mathf.Max(t0, ta); t1 = Mathf.Min(t1, tb);
 				if (t0 > t1) return false;
 			}
-			return Hit(ray, ray.origin + ray.direction * 0 + (transform.TransformPoint(o + d * t0) - ray.origin), distance, out hit);
+			if (t0 <= 0) return false; // as in Unity, a ray does not hit a collider it starts inside
+			return Hit(ray, transform.TransformPoint(o + d * t0) - ray.origin, distance, out hit);
 		}
 		internal bool Hit(Ray ray, Vector3 offset, float distance, out RaycastHit hit)
 		{
@@ -105,7 +106,7 @@ namespace UnityEngine
 			Vector3 c = transform.TransformPoint(center), oc = ray.origin - c, d = ray.direction.normalized;
 			float b = Vector3.Dot(oc, d), q = oc.sqrMagnitude - r * r, disc = b * b - q;
 			if (disc < 0) return false;
-			float t = -b - Mathf.Sqrt(disc); if (t < 0) t = -b + Mathf.Sqrt(disc); if (t < 0) return false;
+			float t = -b - Mathf.Sqrt(disc); if (t < 0) return false;
 			return Hit(ray, d * t, distance, out hit);
 		}
 	}

@@ -184,11 +184,13 @@ public class CharacterGenerator
 			Transform bone = root.transform;
 			foreach (string b in "Bip01|Bip01 Pelvis|Bip01 Spine|Bip01 Neck|Bip01 R Clavicle|Bip01 R UpperArm|Bip01 R Forearm|Bip01 R Hand|Bip01 R Finger0".Split('|'))
 				bone = Child(b, bone);
+			root.AddComponent<MeshFilter>();
 			Animation animation = root.AddComponent<Animation>();
 			foreach (string s in Collect(currentFieldValues, "@clips", false).Keys)
 			{
 				AnimationClip clip = new AnimationClip();
 				clip.name = s;
+				clip.SetCurve(string.Empty, typeof(Transform), "localPosition.x", AnimationCurve.Linear(0, 0, 1, 0));
 				animation.AddClip(clip, s);
 			}
 		}

@@ -693,8 +693,8 @@ public class GatorHunting_Controller : MonoBehaviour
             traps[chooseTrapID].trapState = trapStatesEnum.icon_green_selected;
             traps[chooseTrapID].ownerID = 0;
             if(baitSelected != 1) {
-                traps[chooseTrapID].attractGatorType = getBaitAttractType(baitSelected);
-                traps[chooseTrapID].attractBonusPercent = getBaitAttractBonus(baitSelected);
+                traps[chooseTrapID].attractGatorType = PlayerInfo.baitSlots[invSlot].gatorTypeAttract;
+                traps[chooseTrapID].attractBonusPercent = PlayerInfo.baitSlots[invSlot].gatorBonusPercent;
             }
 		} else {
             traps [ chooseTrapID ].trapState = trapStatesEnum.icon_yellow;
@@ -920,8 +920,8 @@ public class GatorHunting_Controller : MonoBehaviour
                         }
                         Debug.Log("GAME OVER Set Hunt Result values!!!!!");
                         PlayerInfo.CurrentPlayLevel=Application.loadedLevelName;
-                        PlayerInfo.GatorProfits=huntResultCash[0];
-                        PlayerInfo.SwamperExperience=huntResultXP;
+                        PlayerInfo.GatorProfits+=huntResultCash[0];
+                        PlayerInfo.SwamperExperience+=huntResultXP;
                         
                         levelReward();
 

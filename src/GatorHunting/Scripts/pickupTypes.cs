@@ -1,1 +1,1 @@
-public enum pickupTypes { cash, xp, bigshot, noreload, repair, autoCrit, speedup }
+public enum pickupTypes { cash, xp, repair, bigshot, noreload, autoCrit, speedup }
