@@ -94,4 +94,157 @@ public class HuntTests : Fresh
 		DATA.GET("PlayerOwnedItems", out string saved);
 		Assert.Contains(Chicken + ":" + chickens + "|", saved);
 	}
+
+	[Fact]
+	public void ABaitFromAnotherSlotAttractsItsGatorAndIsUsedUp()
+	{
+		Boot();
+		PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1";
+		PlayerInfo.PlayerOwnedItems[Duck] = "1";
+		Begin();
+		int i = Bait(1);
+		Assert.Equal((trapStatesEnum.myTrap, gatorTypes.small, 15), (c.traps[i].trapState, c.traps[i].attractGatorType, c.traps[i].attractBonusPercent));
+		Assert.Equal(("0", "99", "0,-1,-1,-1,-1,-1"), (PlayerInfo.PlayerOwnedItems[Duck], PlayerInfo.PlayerOwnedItems[Chicken], PlayerInfo.PlayerEquippedItems[4]));
+		DATA.GET("PlayerOwnedItems", out string owned);
+		DATA.GET("PlayerEquippedItems", out string equipped);
+		Assert.Contains(Duck + ":0|", owned);
+		Assert.Contains("0,-1,-1,-1,-1,-1", equipped);
+	}
+
+	[Fact]
+	public void TheBaitMenuShowsEachSlot()
+	{
+		Boot();
+		PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1";
+		PlayerInfo.PlayerOwnedItems[Duck] = "3";
+		Begin();
+		int i = HuntScene.NearestTrap(Me.transform.position);
+		HuntScene.Put(c.trapTriggers[i].transform.position);
+		Host.Frame();
+		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
+		Host.Run(1);
+		string Show(int slot, string child) { return c.baitSprites[slot].transform.Find(child).GetComponent<tk2dTextMesh>().text; }
+		Assert.Equal(new[] { 41, 42, 40 }, c.baitSprites.Take(3).Select(b => b.GetComponent<tk2dSprite>().spriteId));
+		Assert.Equal(("BASIC", "", "SMALL", "3", ""), (Show(0, "type"), Show(0, "count"), Show(1, "type"), Show(1, "count"), Show(2, "type")));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AnEmptySlotOrDrivingAwayLeavesTheTrapUnbaited(bool driveAway)
+	{
+		Begin();
+		int i = HuntScene.NearestTrap(Me.transform.position);
+		HuntScene.Put(c.trapTriggers[i].transform.position);
+		Host.Frame();
+		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
+		Host.Run(1);
+		if (driveAway) { HuntScene.Put(c.trapTriggers[i].transform.position + new Vector3(5, 0, 0)); Host.Frame(); }
+		else HuntScene.TapGui(c.baitSprites[2].transform.position);
+		Assert.Equal(GameState.Hunting, c.m_GameState);
+		Assert.Null(GameObject.Find("baitSelector"));
+		Assert.Equal(driveAway ? trapStatesEnum.icon_yellow : trapStatesEnum.icon_green, c.traps[i].trapState);
+		Assert.Equal("99", PlayerInfo.PlayerOwnedItems[Chicken]);
+	}
+
+	// A pistol bullet (30) at a fresh gator (50 health, 2 armor): a crit is half as strong again, the jaw twice, a spinning gator takes half.
+	[Theory]
+	[InlineData(30, false, false, false, 22)]
+	[InlineData(30, true, false, false, 7)]
+	[InlineData(30, false, true, false, -8)]
+	[InlineData(30, false, false, true, 36)]
+	[InlineData(1, false, false, false, 50)]
+	public void ABulletHurtsAGatorByItsDamageLessArmor(float damage, bool crit, bool front, bool spinning, float health)
+	{
+		Begin();
+		var g = ((GameObject)Object.Instantiate(c.prefabGators[1], new Vector3(12, 0, 12), Quaternion.identity)).GetComponent<gatorScript>();
+		g.setTarget(Me);
+		Host.Frame();
+		if (spinning) g.changeGatorState(gatorScript.gatorStates.deathspin);
+		var water = GameObject.Find("Water").GetComponent<MeshWave>();
+		for (int shot = 0; shot < (health <= 0 ? 2 : 1); shot++)
+		{
+			var b = (GameObject)Object.Instantiate(c.Bullet_Prefabs[0], new Vector3(front ? 12 : 9, 0, front ? 16 : 12), Quaternion.identity);
+			b.GetComponent<Bullet>().Shoot(front ? -Vector3.forward : Vector3.right, 5, 15, water, damage, crit, true);
+			Host.Run(0.5f);
+			Assert.Null(GameObject.Find("bullet(Clone)"));
+			Assert.Equal(health, g.health, 3);
+		}
+		Assert.Equal(health <= 0, g.state == gatorScript.gatorStates.died);
+		Assert.Equal(health <= 0, !g.GetComponent<Collider>().enabled);
+	}
+
+	[Theory]
+	[InlineData(pickupTypes.cash, 0, 10, 0, 100, "", -1)]
+	[InlineData(pickupTypes.xp, 0, 0, 5, 100, "5 XP", -1)]
+	[InlineData(pickupTypes.repair, 61, 0, 0, 90, "BOAT REPAIRED!", -1)]
+	[InlineData(pickupTypes.repair, 11, 0, 0, 100, "BOAT REPAIRED!", -1)]
+	[InlineData(pickupTypes.bigshot, 0, 0, 0, 100, "BIG SHOT!", 31)]
+	[InlineData(pickupTypes.noreload, 0, 0, 0, 100, "NO RELOAD!", 32)]
+	[InlineData(pickupTypes.autoCrit, 0, 0, 0, 100, "AUTO-CRIT!", 33)]
+	public void APickupGivesItsEffect(pickupTypes type, float hurt, int profits, int xp, float health, string text, int icon)
+	{
+		Begin(90, type);
+		if (hurt > 0) Me.SendMessage("onDamageBoat", hurt);
+		HuntScene.Put(HuntScene.PickupPos[0]);
+		Host.Frame();
+		Assert.Null(GameObject.Find("pickup " + type + "(Clone)"));
+		Assert.Equal((profits, xp, health), (PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience, Me.boatHealth));
+		Assert.Equal(health / 100, GameObject.Find("health").GetComponent<MeshFilter>().mesh.vertices[1].x, 3);
+		if (text != "") Assert.True(Shown(text));
+		var timer = Object.FindObjectsOfType(typeof(PickupTimerScript)).Cast<PickupTimerScript>().SingleOrDefault();
+		Assert.Equal(icon, timer == null ? -1 : timer.spr.spriteId);
+		if (timer == null) return;
+		float left = timer.timer;
+		Assert.Equal(((int)left + 1).ToString(), timer.tex.text);
+		Host.Run(left - 0.5f);
+		Assert.Equal("1", timer.tex.text);
+		Host.Run(1);
+		Assert.Null(GameObject.Find("pickup timer(Clone)"));
+	}
+
+	// Holding fire for five seconds: three pistol shots (30 damage, clip of 3), then a reload unless no-reload is on.
+	[Theory]
+	[InlineData(pickupTypes.cash, 30, false, 1)]
+	[InlineData(pickupTypes.bigshot, 60, false, 1)]
+	[InlineData(pickupTypes.autoCrit, 30, true, 1)]
+	[InlineData(pickupTypes.noreload, 30, false, 0)]
+	public void PickupsChangeThePlayersShots(pickupTypes type, float damage, bool crit, int reloads)
+	{
+		Begin(90, type);
+		HuntScene.Put(HuntScene.PickupPos[0]);
+		Host.Run(1);
+		int before = Host.Played.Count(p => p.clip.name == "reload");
+		var shots = new System.Collections.Generic.HashSet<Bullet>();
+		HuntScene.Shoot(() => Me.transform.position + Vector3.right, 5.2f, () => { shots.UnionWith(Object.FindObjectsOfType(typeof(Bullet)).Cast<Bullet>()); return false; });
+		Assert.Equal(3, shots.Count);
+		Assert.All(shots, b => Assert.Equal((damage, crit), (b.bulletDamage, b.critical)));
+		Assert.Equal(reloads, Host.Played.Count(p => p.clip.name == "reload") - before);
+	}
+
+	[Theory]
+	[InlineData(pickupTypes.cash, 3, 4)]
+	[InlineData(pickupTypes.speedup, 4.5f, 7)]
+	public void SpeedupMakesTheBoatFaster(pickupTypes type, float min, float max)
+	{
+		Begin(90, type);
+		HuntScene.Put(HuntScene.PickupPos[0]);
+		Host.Frame();
+		HuntScene.DriveTo(Me.transform.position + Me.transform.forward * 100, 1, 3);
+		Assert.InRange(Me.rigidbody.velocity.magnitude, min, max);
+	}
+
+	[Theory]
+	[InlineData(0, 200, 150)]
+	[InlineData(1, 150, 100)]
+	[InlineData(2, 100, 50)]
+	[InlineData(3, 50, 25)]
+	public void ThePayOutGoesByPlace(int place, int bucks, int xp)
+	{
+		Begin(3);
+		for (int p = 1; p <= place; p++) PlayerInfo.Scores[p] = 100;
+		for (int k = 0; k < 20 && Application.loadedLevelName == "Hunt_Bayou"; k++) Host.Run(1);
+		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
+		Assert.Equal((place, bucks, xp), (PlayerInfo.MyPlace, PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience));
+	}
 }
