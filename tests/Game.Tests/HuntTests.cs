@@ -247,4 +247,31 @@ public class HuntTests : Fresh
 		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
 		Assert.Equal((place, bucks, xp), (PlayerInfo.MyPlace, PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience));
 	}
+
+	[Fact]
+	public void AtTimeUpTheHuntWaitsForThePlayersTrap()
+	{
+		Begin(5);
+		Bait(0);
+		Host.Run(5);
+		Assert.True(Shown("TIME UP! COLLECT GATORS!"));
+		Host.Run(5);
+		Assert.Equal("Hunt_Bayou", Application.loadedLevelName);
+		for (int k = 0; k < 90 && Application.loadedLevelName == "Hunt_Bayou"; k++) Host.Run(1);
+		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheSwampMovesWithTheWaves()
+	{
+		Begin();
+		var water = GameObject.Find("Water").GetComponent<MeshWave>();
+		float Above(string n) { var t = GameObject.Find(n).transform; return t.position.y - water.getWaveHeight(t.position, true); }
+		Assert.Equal(0.05f, Above("lilies"), 3);
+		Assert.Equal(0.075f, Above("cypress reflection"), 3);
+		var v = GameObject.Find("hi").GetComponent<MeshFilter>().mesh.vertices[3];
+		Assert.Equal(water.getWaveHeight(new Vector3(v.x, 0, v.z) + water.transform.position, false), v.y, 3);
+		Assert.Null(GameObject.Find("falling branch"));
+		Assert.Contains(Host.Played, p => p.clip.name == "splash");
+	}
 }
