@@ -10,9 +10,16 @@ public class HuntTests : Fresh
 	string Clock { get { return GameObject.Find("clock").GetComponent<tk2dTextMesh>().text; } }
 	bool Shown(string text) { return Object.FindObjectsOfType(typeof(tk2dTextMesh)).Any(t => ((tk2dTextMesh)t).text == text); }
 
+	string ducks; // Duck Bait owned and equipped in the second bait slot, as the camp would have saved it
+
 	void Begin(float huntTime = 90, params pickupTypes[] pickups)
 	{
-		c = HuntScene.Start(Boot, huntTime, pickups);
+		c = HuntScene.Start(() =>
+		{
+			var g = Boot();
+			if (ducks != null) { PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1"; PlayerInfo.PlayerOwnedItems[Duck] = ducks; }
+			return g;
+		}, huntTime, pickups);
 		Assert.Equal(GameState.Countdown, c.m_GameState);
 		Host.Run(4);
 		Assert.Equal(GameState.Hunting, c.m_GameState);
@@ -98,9 +105,7 @@ public class HuntTests : Fresh
 	[Fact]
 	public void ABaitFromAnotherSlotAttractsItsGatorAndIsUsedUp()
 	{
-		Boot();
-		PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1";
-		PlayerInfo.PlayerOwnedItems[Duck] = "1";
+		ducks = "1";
 		Begin();
 		int i = Bait(1);
 		Assert.Equal((trapStatesEnum.myTrap, gatorTypes.small, 15), (c.traps[i].trapState, c.traps[i].attractGatorType, c.traps[i].attractBonusPercent));
@@ -114,9 +119,7 @@ public class HuntTests : Fresh
 	[Fact]
 	public void TheBaitMenuShowsEachSlot()
 	{
-		Boot();
-		PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1";
-		PlayerInfo.PlayerOwnedItems[Duck] = "3";
+		ducks = "3";
 		Begin();
 		int i = HuntScene.NearestTrap(Me.transform.position);
 		HuntScene.Put(c.trapTriggers[i].transform.position);
