@@ -54,7 +54,6 @@ namespace UnityEngine
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
 		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
-		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		internal override void EngineUpdate(float dt)
 		{
 			foreach (var s in states)

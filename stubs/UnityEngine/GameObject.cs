@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool keep, isAsset, _active = true;
 		public string tag = "Untagged";
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
@@ -25,7 +24,6 @@ namespace UnityEngine
 		internal GameObject(bool bare) { Host.objects.Add(this); }
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool active
 		{
@@ -42,15 +40,11 @@ namespace UnityEngine
 				}
 			}
 		}
-		public bool activeSelf { get { return _active; } }
-		public bool activeInHierarchy { get { return _active; } }
-		public void SetActive(bool v) { active = v; }
 		public void SetActiveRecursively(bool v)
 		{
 			active = v;
 			foreach (Transform c in transform.children.ToList()) c.gameObject.SetActiveRecursively(v);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
@@ -65,9 +59,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(); }
 		public Component GetComponent(Type t) { return components.FirstOrDefault(c => t.IsInstanceOfType(c)); }
-		public Component GetComponent(string t) { return components.FirstOrDefault(c => c.GetType().Name == t); }
-		public T[] GetComponents<T>() where T : class { return components.OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type t) { return components.Where(c => t.IsInstanceOfType(c)).ToArray(); }
 		internal IEnumerable<GameObject> Tree(bool inactive)
 		{
 			if (!inactive && !_active) yield break;
@@ -75,11 +66,8 @@ namespace UnityEngine
 			foreach (Transform c in transform.children.ToList()) foreach (var g in c.gameObject.Tree(inactive)) yield return g;
 		}
 		public T GetComponentInChildren<T>() where T : class { return Tree(false).SelectMany(g => g.components).OfType<T>().FirstOrDefault(); }
-		public Component GetComponentInChildren(Type t) { return Tree(false).SelectMany(g => g.components).FirstOrDefault(c => t.IsInstanceOfType(c)); }
 		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool inactive) where T : class { return Tree(inactive).SelectMany(g => g.components).OfType<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type t) { return GetComponentsInChildren(t, false); }
-		public Component[] GetComponentsInChildren(Type t, bool inactive) { return Tree(inactive).SelectMany(g => g.components).Where(c => t.IsInstanceOfType(c)).ToArray(); }
 
 		public void SendMessage(string m) { SendMessage(m, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string m, object v) { SendMessage(m, v, SendMessageOptions.RequireReceiver); }
@@ -91,18 +79,9 @@ namespace UnityEngine
 			if (!got && o == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + m + " has no receiver!");
 		}
 		public void SendMessageUpwards(string m) { SendMessageUpwards(m, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string m, object v) { SendMessageUpwards(m, v, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string m, SendMessageOptions o) { SendMessageUpwards(m, null, o); }
 		public void SendMessageUpwards(string m, object v, SendMessageOptions o)
 		{
 			for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(m, v, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string m) { BroadcastMessage(m, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string m, object v) { BroadcastMessage(m, v, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string m, SendMessageOptions o) { BroadcastMessage(m, null, o); }
-		public void BroadcastMessage(string m, object v, SendMessageOptions o)
-		{
-			foreach (var g in Tree(false).ToList()) g.SendMessage(m, v, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static GameObject Find(string name)
@@ -119,22 +98,12 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.SceneObjects().Where(g => g.active && g.tag == tag).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType t)
-		{
-			var g = new GameObject(t.ToString());
-			g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>();
-			if (t == PrimitiveType.Sphere) g.AddComponent<SphereCollider>(); else g.AddComponent<BoxCollider>();
-			return g;
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 	}
 }

@@ -13,19 +13,18 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		internal static List<Touch> touches = new List<Touch>();
-		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		internal static string pendingLevel; internal static bool pendingAdditive; internal static AsyncOperation pendingOp;
 		public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		public static List<string> BuildScenes = new List<string>();
 		public static List<string> LoadedScenes = new List<string>();
 		public static Dictionary<string, Object> ResourceObjects = new Dictionary<string, Object>();
 		public static List<string> LogLines = new List<string>();
-		public static bool EchoLog;
 
 		// Clears the scene, time, input and registrations; keeps the persistent data folder.
 		public static void Reset()
 		{
-			objects.Clear(); pendingDestroys.Clear(); touches.Clear(); keys.Clear(); keysDown.Clear(); keysUp.Clear();
+			objects.Clear(); pendingDestroys.Clear(); touches.Clear(); keys.Clear(); keysDown.Clear();
 			pendingLevel = null; pendingOp = null; Scenes.Clear(); BuildScenes.Clear(); LoadedScenes.Clear(); ResourceObjects.Clear(); LogLines.Clear();
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0; Time.frameCount = 0; Time.timeScale = 1;
 			Application.loadedLevelName = ""; Application.loadedLevel = 0; PlayerPrefs.loaded = null;
@@ -45,7 +44,6 @@ namespace UnityEngine
 		// A tap: a frame with the finger down, then a frame with it lifted.
 		public static void Tap(float x, float y) { Touch(x, y, TouchPhase.Began); Frame(); Touch(x, y, TouchPhase.Ended); Frame(); }
 		public static void Key(KeyCode k) { keys.Add(k); keysDown.Add(k); }
-		public static void KeyUp(KeyCode k) { keys.Remove(k); keysUp.Add(k); }
 		public static void Frames(int n, float seconds = 1f / 30) { for (int i = 0; i < n; i++) Frame(seconds); }
 		public static void Run(float seconds, float step = 1f / 30) { for (float t = 0; t < seconds - 1e-4f; t += step) Frame(step); }
 
@@ -78,7 +76,7 @@ namespace UnityEngine
 			Each("LateUpdate");
 			FrameGUI?.Invoke(() => Each("OnGUI"));
 			foreach (var d in pendingDestroys.Where(d => d.Value <= Time.time).ToList()) { pendingDestroys.Remove(d); DestroyNow(d.Key); }
-			touches.Clear(); keysDown.Clear(); keysUp.Clear();
+			touches.Clear(); keysDown.Clear();
 			DoLoad();
 		}
 		internal static event Action<Action> FrameGUI;
@@ -97,7 +95,7 @@ namespace UnityEngine
 		}
 
 		public static void ApplicationPause(bool pause) { foreach (var b in Live()) Call(b, "OnApplicationPause", pause); }
-		internal static void Log(string kind, object m) { string s = kind + m; LogLines.Add(s); if (EchoLog) Console.WriteLine(s); }
+		internal static void Log(string kind, object m) { LogLines.Add(kind + m); }
 
 		internal static Type FindType(string n) { return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n) ?? a.GetType("UnityEngine." + n)).FirstOrDefault(t => t != null); }
 
@@ -136,7 +134,7 @@ namespace UnityEngine
 		internal class Invocation { public string method; public float at, repeat; }
 		internal class Routine
 		{
-			public MonoBehaviour owner; public Coroutine handle; public string method; public bool done;
+			public MonoBehaviour owner; public Coroutine handle; public bool done;
 			public Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			public object wait; public float until;
 			public bool Ready()
@@ -278,17 +276,14 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position, deltaPosition;
-		public float deltaTime;
 		public int tapCount;
 		public TouchPhase phase;
 	}
 
 	public static class Time
 	{
-		public static float time, deltaTime, realtimeSinceStartup, timeSinceLevelLoad, timeScale = 1, fixedDeltaTime = 0.02f, maximumDeltaTime = 0.33f;
+		public static float time, deltaTime, realtimeSinceStartup, timeSinceLevelLoad, timeScale = 1;
 		public static int frameCount;
-		public static float fixedTime { get { return time; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
 	public static class Input
@@ -296,23 +291,13 @@ namespace UnityEngine
 		public static int touchCount { get { return Host.touches.Count; } }
 		public static Touch GetTouch(int i) { return Host.touches[i]; }
 		public static Touch[] touches { get { return Host.touches.ToArray(); } }
-		public static bool multiTouchEnabled = true;
 		public static bool GetKey(KeyCode k) { return Host.keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return Host.keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return Host.keysUp.Contains(k); }
-		public static bool GetMouseButton(int b) { return Host.touches.Any(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled); }
-		public static bool GetMouseButtonDown(int b) { return Host.touches.Any(t => t.phase == TouchPhase.Began); }
-		public static bool GetMouseButtonUp(int b) { return Host.touches.Any(t => t.phase == TouchPhase.Ended); }
-		public static Vector3 mousePosition { get { return Host.touches.Count > 0 ? (Vector3)Host.touches[0].position : Vector3.zero; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 
 	public static class Screen
 	{
 		public static int width = 960, height = 640;
-		public static float dpi = 160;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-		public static int sleepTimeout;
 	}
 
 	public static class Application
@@ -321,24 +306,12 @@ namespace UnityEngine
 		public static int loadedLevel;
 		public static string persistentDataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isLoadingLevel { get { return Host.pendingLevel != null; } }
-		public static bool runInBackground;
-		public static int targetFrameRate = 30;
-		public static int levelCount { get { return Host.BuildScenes.Count; } }
 		public static void LoadLevel(string name) { Host.LoadLevel(name, false, null); }
-		public static void LoadLevel(int i) { Host.LoadLevel(Host.BuildScenes[i], false, null); }
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Host.LoadLevel(name, false, op); return op; }
-		public static AsyncOperation LoadLevelAsync(int i) { return LoadLevelAsync(Host.BuildScenes[i]); }
-		public static void LoadLevelAdditive(string name) { Host.LoadLevel(name, true, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { var op = new AsyncOperation(); Host.LoadLevel(name, true, op); return op; }
 		public static void Quit() { foreach (var b in Host.SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) Host.Send(b, "OnApplicationQuit", null, false); Host.Quitted = true; }
-		public static void OpenURL(string url) { Host.OpenedURLs.Add(url); }
 	}
-	public static partial class Host { public static bool Quitted; public static List<string> OpenedURLs = new List<string>(); }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
+	public static partial class Host { public static bool Quitted; }
 
 	// PlayerPrefs kept in a file under Application.persistentDataPath.
 	public static class PlayerPrefs
@@ -364,13 +337,9 @@ namespace UnityEngine
 		static void Set(string k, string v) { D[k] = v; Save(); }
 		public static void SetString(string k, string v) { Set(k, v); }
 		public static void SetInt(string k, int v) { Set(k, v.ToString()); }
-		public static void SetFloat(string k, float v) { Set(k, v.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { return D.TryGetValue(k, out var v) ? v : d; }
-		public static int GetInt(string k) { return GetInt(k, 0); }
 		public static int GetInt(string k, int d) { return D.TryGetValue(k, out var v) && int.TryParse(v, out var i) ? i : d; }
-		public static float GetFloat(string k) { return GetFloat(k, 0); }
-		public static float GetFloat(string k, float d) { return D.TryGetValue(k, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : d; }
 		public static bool HasKey(string k) { return D.ContainsKey(k); }
 		public static void DeleteKey(string k) { D.Remove(k); Save(); }
 		public static void DeleteAll() { D.Clear(); Save(); }
@@ -394,10 +363,7 @@ namespace UnityEngine
 			var f = System.IO.Directory.GetFiles(dir, System.IO.Path.GetFileName(path) + ".*").FirstOrDefault();
 			return f == null ? null : new TextAsset { name = System.IO.Path.GetFileName(path), data = System.IO.File.ReadAllBytes(f) };
 		}
-		public static Object Load(string path, Type t) { var o = Load(path); return t.IsInstanceOfType(o) ? o : null; }
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-		public static Object[] LoadAll(string path) { return Host.ResourceObjects.Where(kv => kv.Key.StartsWith(path)).Select(kv => kv.Value).ToArray(); }
 		public static AsyncOperation UnloadUnusedAssets() { Host.UnusedAssetsUnloads++; return new AsyncOperation { done = true }; }
-		public static void UnloadAsset(Object o) { }
 	}
 }

@@ -15,5 +15,5 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum TimeScope { Today, Week, AllTime }
+	public enum TimeScope { AllTime }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
 			GameObject g = o as GameObject ?? (o as Component)?.gameObject;
 			if (g != null) g.transform.root.gameObject.keep = true;
 		}
-		public static Object Instantiate(Object o) { return Host.Clone(o, null, null); }
 		public static Object Instantiate(Object o, Vector3 position, Quaternion rotation) { return Host.Clone(o, position, rotation); }
 		public static T Instantiate<T>(T o) where T : Object { return (T)Host.Clone(o, null, null); }
 		public static Object[] FindObjectsOfType(Type t)
@@ -46,7 +45,6 @@ namespace UnityEngine
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane }
 
 	public class Component : Object
 	{
@@ -55,37 +53,17 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() where T : class { return go.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
-		public Component GetComponent(string t) { return go.GetComponent(t); }
 		public T GetComponentInChildren<T>() where T : class { return go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
 		public T[] GetComponentsInChildren<T>() where T : class { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool inactive) where T : class { return go.GetComponentsInChildren<T>(inactive); }
-		public Component[] GetComponentsInChildren(Type t) { return go.GetComponentsInChildren(t); }
-		public T[] GetComponents<T>() where T : class { return go.GetComponents<T>(); }
 		public void SendMessage(string m) { go.SendMessage(m); }
 		public void SendMessage(string m, object v) { go.SendMessage(m, v); }
-		public void SendMessage(string m, SendMessageOptions o) { go.SendMessage(m, o); }
-		public void SendMessage(string m, object v, SendMessageOptions o) { go.SendMessage(m, v, o); }
-		public void SendMessageUpwards(string m) { go.SendMessageUpwards(m); }
-		public void SendMessageUpwards(string m, object v) { go.SendMessageUpwards(m, v); }
-		public void SendMessageUpwards(string m, SendMessageOptions o) { go.SendMessageUpwards(m, o); }
 		public void SendMessageUpwards(string m, object v, SendMessageOptions o) { go.SendMessageUpwards(m, v, o); }
-		public void BroadcastMessage(string m) { go.BroadcastMessage(m); }
-		public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
-		public void BroadcastMessage(string m, SendMessageOptions o) { go.BroadcastMessage(m, o); }
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) { go.BroadcastMessage(m, v, o); }
 		public Renderer renderer { get { return go.renderer; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public Collider collider { get { return go.collider; } }
-		public Animation animation { get { return go.animation; } }
-		public AudioSource audio { get { return go.audio; } }
 		public Camera camera { get { return go.camera; } }
 		public GUIText guiText { get { return go.guiText; } }
-		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 		internal virtual void EngineUpdate(float dt) { }
 		internal virtual void OnCloned(Dictionary<Object, Object> map) { }
 	}
@@ -115,9 +93,6 @@ namespace UnityEngine
 	{
 		internal bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -125,8 +100,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		internal List<Host.Routine> routines = new List<Host.Routine>();
 		internal List<Host.Invocation> invokes = new List<Host.Invocation>();
-		public bool useGUILayout = true;
-		public static void print(object m) { Debug.Log(m); }
 
 		public Coroutine StartCoroutine(IEnumerator e)
 		{
@@ -136,50 +109,19 @@ namespace UnityEngine
 			Host.Step(r);
 			return r.handle;
 		}
-		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
-		public Coroutine StartCoroutine(string method, object arg)
-		{
-			var m = Host.FindMethod(GetType(), method);
-			var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { arg } : null);
-			var c = StartCoroutine(e);
-			routines[routines.Count - 1].method = method;
-			return c;
-		}
-		public Coroutine StartCoroutine_Auto(IEnumerator e) { return StartCoroutine(e); }
-		public void StopCoroutine(string method) { foreach (var r in routines.Where(r => r.method == method).ToList()) Host.Stop(r); }
-		public void StopCoroutine(IEnumerator e) { foreach (var r in routines.Where(r => r.stack.Contains(e)).ToList()) Host.Stop(r); }
-		public void StopCoroutine(Coroutine c) { foreach (var r in routines.Where(r => r.handle == c).ToList()) Host.Stop(r); }
-		public void StopAllCoroutines() { foreach (var r in routines.ToList()) Host.Stop(r); }
 
 		public void Invoke(string method, float time) { invokes.Add(new Host.Invocation { method = method, at = Time.time + time, repeat = -1 }); }
 		public void InvokeRepeating(string method, float time, float rate) { invokes.Add(new Host.Invocation { method = method, at = Time.time + time, repeat = rate }); }
-		public void CancelInvoke() { invokes.Clear(); }
-		public void CancelInvoke(string method) { invokes.RemoveAll(i => i.method == method); }
-		public bool IsInvoking() { return invokes.Count > 0; }
-		public bool IsInvoking(string method) { return invokes.Any(i => i.method == method); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
 	public static class Debug
 	{
 		public static void Log(object m) { Host.Log("", m); }
-		public static void Log(object m, Object context) { Host.Log("", m); }
 		public static void LogWarning(object m) { Host.Log("Warning: ", m); }
-		public static void LogWarning(object m, Object context) { Host.Log("Warning: ", m); }
 		public static void LogError(object m) { Host.Log("Error: ", m); }
-		public static void LogError(object m, Object context) { Host.Log("Error: ", m); }
-		public static void LogException(Exception e) { Host.Log("Exception: ", e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 }

@@ -8,18 +8,12 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public int cullingMask = -1;
-		public Color backgroundColor;
-		public CameraClearFlags clearFlags;
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		public static Camera main { get { return Host.SceneObjects().Where(g => g.active && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled); } }
 		public static Camera mainCamera { get { return main; } }
-		public static Camera[] allCameras { get { return Host.SceneObjects().Where(g => g.active).SelectMany(g => g.components.OfType<Camera>()).Where(c => c.enabled).ToArray(); } }
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { var p = pixelRect; return p.height == 0 ? 1 : p.width / p.height; } }
 		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { var p = pixelRect; return new Vector3((s.x - p.x) / p.width, (s.y - p.y) / p.height, s.z); }
@@ -43,14 +37,11 @@ namespace UnityEngine
 			if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), transform.forward);
 			return new Ray(transform.position, ScreenToWorldPoint(new Vector3(s.x, s.y, 1)) - transform.position);
 		}
-		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
 	}
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 		public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
 		public Bounds bounds
@@ -119,36 +110,21 @@ namespace UnityEngine
 	}
 	public class MeshCollider : Collider
 	{
-		public Mesh sharedMesh; public bool convex;
+		public Mesh sharedMesh;
 		internal override Bounds LocalBounds { get { var m = sharedMesh ?? GetComponent<MeshFilter>()?.sharedMesh; return m != null ? m.bounds : new Bounds(Vector3.zero, Vector3.one); } }
 	}
-	public class PhysicMaterial : Object { public float dynamicFriction, staticFriction, bounciness; }
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity, centerOfMass;
-		public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
-		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
-		public RigidbodyConstraints constraints;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Vector3 velocity, angularVelocity;
+		public float mass = 1, drag, angularDrag = 0.05f;
+		public bool isKinematic, useGravity = true, freezeRotation;
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		static float Scale(ForceMode m, float mass) { return m == ForceMode.Force ? Time.deltaTime / mass : m == ForceMode.Acceleration ? Time.deltaTime : m == ForceMode.Impulse ? 1 / mass : 1; }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode m) { if (!isKinematic) velocity += f * Scale(m, mass); }
+		public void AddForce(Vector3 f) { if (!isKinematic) velocity += f * Time.deltaTime / mass; }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-		public void AddRelativeForce(Vector3 f, ForceMode m) { AddForce(transform.TransformDirection(f), m); }
 		public void AddForceAtPosition(Vector3 f, Vector3 p) { AddForce(f); }
-		public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode m) { AddForce(f, m); }
-		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
-		public void AddTorque(Vector3 t, ForceMode m) { if (!isKinematic && !freezeRotation) angularVelocity += t * Scale(m, mass); }
+		public void AddTorque(Vector3 t) { if (!isKinematic && !freezeRotation) angularVelocity += t * Time.deltaTime / mass; }
 		public void AddRelativeTorque(Vector3 t) { AddTorque(transform.TransformDirection(t)); }
-		public void AddRelativeTorque(Vector3 t, ForceMode m) { AddTorque(transform.TransformDirection(t), m); }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 		internal void Move(float dt)
 		{
 			if (isKinematic) return;
@@ -157,21 +133,15 @@ namespace UnityEngine
 			velocity *= Mathf.Clamp01(1 - drag * dt); angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
 		}
 	}
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
-	public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }
+	public struct ContactPoint { public Vector3 point; public Collider thisCollider, otherCollider; }
 	public class Collision
 	{
 		public Collider collider; public Vector3 relativeVelocity; public ContactPoint[] contacts;
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 	}
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
 		static IEnumerable<Collider> Live() { return Host.SceneObjects().Where(g => g.active).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList(); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = -5)
 		{
@@ -179,20 +149,12 @@ namespace UnityEngine
 			foreach (var c in Live()) if (((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(ray, out var h, distance)) hits.Add(h);
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 o, Vector3 d, float distance = float.PositiveInfinity, int layerMask = -5) { return RaycastAll(new Ray(o, d), distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = -5)
 		{
 			var all = RaycastAll(ray, distance, layerMask);
 			hit = all.FirstOrDefault();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = -5) { return RaycastAll(ray, distance, layerMask).Length > 0; }
-		public static bool Raycast(Vector3 o, Vector3 d, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = -5) { return Raycast(new Ray(o, d), out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 o, Vector3 d, float distance = float.PositiveInfinity, int layerMask = -5) { return Raycast(new Ray(o, d), distance, layerMask); }
-		public static Collider[] OverlapSphere(Vector3 p, float r) { var b = new Bounds(p, Vector3.one * r * 2); return Live().Where(c => c.bounds.Intersects(b)).ToArray(); }
-		public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { if (ignore) ignored.Add((a, b)); else { ignored.Remove((a, b)); ignored.Remove((b, a)); } }
-		static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		// Moves rigidbodies by their velocity, then sends trigger and collision messages where colliders overlap.
@@ -206,7 +168,7 @@ namespace UnityEngine
 				{
 					Collider a = cs[i], b = cs[j];
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b)) || ignored.Contains((b, a))) continue;
+					if ((ra == null && rb == null) || ra == rb) continue;
 					if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
 				}
 			foreach (var p in now) Notify(p, touching.Contains(p) ? "Stay" : "Enter");
@@ -233,23 +195,18 @@ namespace UnityEngine
 	// Moves straight toward its destination at its speed.
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance, radius = 0.5f, height = 2, baseOffset;
-		public bool updateRotation = true, updatePosition = true, autoBraking = true;
-		Vector3? dest; bool stopped;
-		public Vector3 destination { get { return dest ?? transform.position; } set { SetDestination(value); } }
-		public bool SetDestination(Vector3 d) { dest = d; stopped = false; return true; }
+		public float speed = 3.5f, stoppingDistance;
+		public bool updateRotation = true, updatePosition = true;
+		Vector3? dest;
+		public bool SetDestination(Vector3 d) { dest = d; return true; }
 		public bool hasPath { get { return dest.HasValue; } }
-		public bool pathPending { get { return false; } }
 		public float remainingDistance { get { return dest.HasValue ? Vector3.Distance(Flat(transform.position), Flat(dest.Value)) : 0; } }
 		public Vector3 velocity { get; private set; }
 		public void ResetPath() { dest = null; velocity = Vector3.zero; }
-		public void Stop() { stopped = true; velocity = Vector3.zero; }
-		public void Stop(bool b) { Stop(); }
-		public void Resume() { stopped = false; }
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 		internal override void EngineUpdate(float dt)
 		{
-			if (!dest.HasValue || stopped) return;
+			if (!dest.HasValue) return;
 			Vector3 to = Flat(dest.Value) - Flat(transform.position);
 			float step = speed * dt, left = Mathf.Max(0, to.magnitude - stoppingDistance);
 			if (left <= 0) { velocity = Vector3.zero; return; }
