@@ -32,7 +32,7 @@ public class AnalyticsTests : StartScenes, IDisposable
 		Launch();
 		if (refused) service.Stop(); else service.Reply = "failure";
 		KONTAGENT.Premium_Tap("3");
-		FramesUntil(() => PlayerPrefs.GetString("unsent_out").Contains("Premium_Tap,3|"));
+		FramesUntil(() => PlayerPrefs.GetString("unsent_out").Contains("Premium_Tap,3|") && PlayerPrefs.GetString("unsent_out").Contains("Tutorial_Begins|"));
 		string sendtime = PlayerPrefs.GetString("unsent_out").Split('/').First(m => m.StartsWith("Premium_Tap")).Split('|')[1];
 
 		if (refused) service.Start(); else service.Reply = "success";
