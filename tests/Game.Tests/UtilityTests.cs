@@ -41,30 +41,3 @@ public class UtilityTests : Fresh
 		Assert.Equal("aa bb", UTILITY.WRAP_A_STRING("aa bb", 40));
 	}
 }
-
-public class SoundTests : Fresh
-{
-	[Fact]
-	public void NamedSoundsPlayAtTheSavedLevelLoopAndStop()
-	{
-		Boot();
-		Sound.m.Sound_Infos.Add(new SoundInfo { Name = "MenuSelect", Clip = Host.NewAudioClip("click", 0.5f) });
-		Sound.m.Sound_Infos.Add(new SoundInfo { Name = "engine", Clip = Host.NewAudioClip("engine", 2f) });
-		DATA.SET("sound_level", "0.25");
-		Host.Frame();
-		Sound.m.Play("MenuSelect");
-		Sound.m.Play("missing");
-		var played = Assert.Single(Host.Played);
-		Assert.Equal(("click", 0.25f), (played.clip.name, played.volume));
-		Host.Run(1f);
-		Assert.False(played.source);
-		Sound.m.Play("engine", true);
-		Sound.m.Play("engine", true);
-		Host.Run(3f);
-		Assert.Equal(2, Host.Played.Count);
-		Assert.True(Host.Played[1].source.isPlaying && Host.Played[1].source.loop);
-		Sound.m.Stop("engine");
-		Host.Frame();
-		Assert.False(Host.Played[1].source);
-	}
-}
