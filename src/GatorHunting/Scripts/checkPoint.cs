@@ -4,12 +4,8 @@ public class checkPoint : MonoBehaviour {
 	public int checkPointID;
 
 	void OnTriggerEnter(Collider other) {
-		Transform t = other.transform;
-		while (t != null && t.GetComponent<Boat_Controller>() == null) {
-			t = t.parent;
-		}
-		if (t == null) return;
-		Boat_Controller boat = t.GetComponent<Boat_Controller>();
+		Boat_Controller boat = GameUtil.FindParentBoat(other.transform);
+		if (boat == null) return;
 		GatorHunting_Controller hc = boat.huntController;
 		if (hc == null || boat.race_finished || checkPointID != hc.GetAiNextCheckPoint(boat.checkPoint)) return;
 		boat.checkPoint = checkPointID;

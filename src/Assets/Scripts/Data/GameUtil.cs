@@ -16,6 +16,12 @@ public static class GameUtil {
 		return null;
 	}
 
+	// The boat a collider belongs to: the first Boat_Controller up its parents, null if none.
+	public static Boat_Controller FindParentBoat(Transform t){
+		while(t != null && t.GetComponent<Boat_Controller>() == null) t = t.parent;
+		return t == null ? null : t.GetComponent<Boat_Controller>();
+	}
+
 	public static void DeviceClearNotifications(){
 		PUSH.DeviceClearNotifications();
 	}
