@@ -25,8 +25,8 @@ public class HuntTests : Fresh
 		Assert.Equal(GameState.Hunting, c.m_GameState);
 	}
 
-	// Next to a trap, taps it and picks the bait of a menu slot.
-	int Bait(int slot)
+	// Next to the nearest trap, taps it and waits for the bait menu; returns the trap.
+	int OpenBaitMenu()
 	{
 		int i = HuntScene.NearestTrap(Me.transform.position);
 		HuntScene.Put(c.trapTriggers[i].transform.position + new Vector3(-1, 0, -1));
@@ -34,6 +34,13 @@ public class HuntTests : Fresh
 		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
 		Assert.Equal(GameState.ChoosingBait, c.m_GameState);
 		Host.Run(1);
+		return i;
+	}
+
+	// Next to a trap, taps it and picks the bait of a menu slot.
+	int Bait(int slot)
+	{
+		int i = OpenBaitMenu();
 		HuntScene.TapGui(c.baitSprites[slot].transform.position);
 		return i;
 	}
@@ -121,11 +128,7 @@ public class HuntTests : Fresh
 	{
 		ducks = "3";
 		Begin();
-		int i = HuntScene.NearestTrap(Me.transform.position);
-		HuntScene.Put(c.trapTriggers[i].transform.position);
-		Host.Frame();
-		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
-		Host.Run(1);
+		int i = OpenBaitMenu();
 		string Show(int slot, string child) { return c.baitSprites[slot].transform.Find(child).GetComponent<tk2dTextMesh>().text; }
 		Assert.Equal(new[] { 41, 42, 40 }, c.baitSprites.Take(3).Select(b => b.GetComponent<tk2dSprite>().spriteId));
 		Assert.Equal(("BASIC", "", "SMALL", "3", ""), (Show(0, "type"), Show(0, "count"), Show(1, "type"), Show(1, "count"), Show(2, "type")));
@@ -137,11 +140,7 @@ public class HuntTests : Fresh
 	public void AnEmptySlotOrDrivingAwayLeavesTheTrapUnbaited(bool driveAway)
 	{
 		Begin();
-		int i = HuntScene.NearestTrap(Me.transform.position);
-		HuntScene.Put(c.trapTriggers[i].transform.position);
-		Host.Frame();
-		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
-		Host.Run(1);
+		int i = OpenBaitMenu();
 		if (driveAway) { HuntScene.Put(c.trapTriggers[i].transform.position + new Vector3(5, 0, 0)); Host.Frame(); }
 		else HuntScene.TapGui(c.baitSprites[2].transform.position);
 		Assert.Equal(GameState.Hunting, c.m_GameState);
