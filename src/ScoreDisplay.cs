@@ -82,8 +82,8 @@ public class ScoreDisplay : MonoBehaviour {
 							places[i].SetActiveRecursively(false);
 						}
 					}
-					Score_Text[activePlaceIndex].text = "$" + huntController.huntResultCash[0].ToString();
-					Score_Text[activePlaceIndex].Commit();
+					Score_Text[0].text = "$" + huntController.huntResultCash[0].ToString();
+					Score_Text[0].Commit();
 				}
 				return;
 			}

@@ -103,7 +103,7 @@ public class BoatsTests : GuiScene
 	}
 
 	[Fact]
-	public void AnUnownedBoatNeedsItsLevelThenBuyNowOpensTheStore()
+	public void AnUnownedBoatNeedsItsLevelThenBuyNowOpensTheStoreOnIt()
 	{
 		BootGame();
 		BoatsScene();
@@ -111,12 +111,18 @@ public class BoatsTests : GuiScene
 		Assert.Equal("REQUIRES LEVEL 2", boats.Required_Level_Text.text);
 		Assert.False(boats.BuyNow_Background.active);
 
-		PlayerInfo.Level = 2;
-		Tap(left); Host.Run(1.5f); Tap(right); Host.Run(1.5f);
-		Assert.True(boats.BuyNow_Background.active);
-		Tap(buyNow);
-		Assert.Equal("Store", Application.loadedLevelName);
-		Assert.Equal((0, 3), (PlayerInfo.Last_Store_Tab, PlayerInfo.CurrentBoatIndex));
+		foreach (var (swipes, boat) in new[] { (1, "Bass Boat"), (2, "Mud Boat"), (3, "Airboat") })
+		{
+			Relaunch(); BootGame();
+			new GameObject("StoreKitListener").AddComponent<StoreKitListener>();
+			Host.Scene("Store", StoreTests.BuildStore);
+			PlayerInfo.Level = 4;
+			BoatsScene();
+			for (int i = 0; i < swipes; i++) { Tap(right); Host.Run(1.5f); }
+			Tap(buyNow); Host.Frames(30);
+			Assert.Equal(("Store", 0, 3), (Application.loadedLevelName, PlayerInfo.Last_Store_Tab, PlayerInfo.CurrentBoatIndex));
+			Assert.Contains(boat, Host.GUIDrawn);
+		}
 	}
 
 	[Fact]

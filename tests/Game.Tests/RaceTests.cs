@@ -44,6 +44,7 @@ public class RaceTests : Fresh
 		RaceScene.Wait(1.2f);                                   // places are reckoned each second
 		Assert.Equal(1, hc.racePlace[0]);                       // the player is second
 		Assert.Equal(new[] { false, true, false, false }, RaceScene.Score.places.Select(p => p.active));
+		Assert.Equal((true, "$" + hc.huntResultCash[0]), (RaceScene.Score.Score_Text[0].gameObject.active, RaceScene.Score.Score_Text[0].text));   // on the one row shown
 
 		RaceScene.Wait(10);
 		RaceScene.Through(me, 0, 1, 2, 3);                      // the player's last lap, ten seconds on

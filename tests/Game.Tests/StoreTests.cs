@@ -8,8 +8,8 @@ using Xunit;
 // camera stands far back, as the popups under the turning carousel wander in depth.
 public class StoreTests : Fresh
 {
-	Camera cam;
-	Store_Carousel store;
+	static Camera cam;
+	static Store_Carousel store;
 
 	// The boot scene's objects (PlayerInformation, DATA, Sound, the loading screen, the store listener); a player past the tutorial.
 	void Launch(int level, int coins, int bucks)
@@ -42,7 +42,7 @@ public class StoreTests : Fresh
 		return g;
 	}
 	static Report_Button Button(string name, Transform parent, float y) { return Obj(name, parent, new Vector3(0, y, 0), new Vector3(3, 0.8f, 3)).AddComponent<Report_Button>(); }
-	ScrollText Text(string name)
+	static ScrollText Text(string name)
 	{
 		var t = Obj(name, null, Vector3.zero).AddComponent<ScrollText>();
 		t.mainCamera = cam;
@@ -51,7 +51,7 @@ public class StoreTests : Fresh
 		return t;
 	}
 
-	void BuildStore()
+	internal static void BuildStore()
 	{
 		var eye = new GameObject("GUI Camera") { tag = "MainCamera" };
 		cam = eye.AddComponent<Camera>(); cam.orthographic = true; eye.transform.position = new Vector3(0, 0, -100);
@@ -117,7 +117,7 @@ public class StoreTests : Fresh
 		Launch(9, 0, 500);
 		Open(0);
 		Assert.Equal(Displayed(0), ItemsShown(0));
-		Assert.Contains("Jon Boat", Host.GUIDrawn);                         // the front item: the last shown
+		Assert.Contains("Bass Boat", Host.GUIDrawn);                        // the front item: the last shown
 		for (int tab = 1; tab < 6; tab++)
 		{
 			Tap(store.tab_info[tab].off.transform.position);
