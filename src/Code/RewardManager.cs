@@ -124,6 +124,7 @@ public class RewardManager : MonoBehaviour
 		foreach( KeyValuePair<string,string> item in Queue )
 		{
 			Debug.Log("You won " + item.Key + " [ToolID:" + item.Value + "]");
+			GiveItem( item.Value );
 		
 			Color c = Color.white;
 			c.a = 0f;
@@ -173,5 +174,24 @@ public class RewardManager : MonoBehaviour
 		}
 		
 		Queue = new Dictionary<string,string>();
+	}
+	
+	void GiveItem( string toolID )
+	{
+		foreach( KeyValuePair<int,List<StoreItem>> tab in PlayerInfo.StoreItems )
+		{
+			foreach( StoreItem si in tab.Value )
+			{
+				if( si.ToolID != toolID ) continue;
+				if( !PlayerInfo.PlayerOwnedItems.ContainsKey( toolID ) )
+					PlayerInfo.PlayerOwnedItems.Add( toolID, tab.Key == 2 ? si.Quantity.ToString() : "1" );
+				else if( tab.Key == 2 )
+					PlayerInfo.PlayerOwnedItems[toolID] = (UTILITY.STRING_TO_INT( PlayerInfo.PlayerOwnedItems[toolID] ) + si.Quantity).ToString();
+			}
+		}
+		string data = "";
+		foreach( KeyValuePair<string,string> pair in PlayerInfo.PlayerOwnedItems )
+			data += pair.Key + ":" + pair.Value + "|";
+		DATA.SET( "PlayerOwnedItems", data );
 	}
 }

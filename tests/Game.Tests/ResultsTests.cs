@@ -93,6 +93,8 @@ public class ResultsTests : Screens
 		Gun("gun_pistol");
 		RewardManager();
 		Player(1, 50, 0);
+		const string beef = "00000002-0000-0000-0000-000000000007";
+		PlayerInfo.PlayerOwnedItems[beef] = "2";
 		LeaveLevel("Hunt_Bayou", LevelType.GatorHunting, 1250, 120, 0);
 		for (int i = 0; i < 3; i++) PlayerInfo.caughtGators.Add(new caughtGator { weight = 300, length = 9, type = "normal" });
 		(PlayerInfo.BiggestGatorLength, PlayerInfo.BiggestGatorWeight) = ("9ft 2in", "410lbs");
@@ -113,15 +115,19 @@ public class ResultsTests : Screens
 		var won = shown.Where(s => s.StartsWith("YOU WON:")).Select(s => s.Substring(8).Replace("ANOTHER ", "")).ToList();
 		Assert.Equal(2, won.Count);
 		Assert.All(won, w => Assert.Contains(w, new[] { "THRASHER LURE", "SHOCK TRAP", "BEEF TRAP" }));
+		var owned = new Dictionary<string, int> { [beef] = 2 };                   // each item won is owned, by its pack's quantity
+		foreach (var item in won.Select(w => PlayerInfo.StoreItems[2].First(i => i.Name.ToUpper() == w))) owned[item.ToolID] = owned.GetValueOrDefault(item.ToolID) + item.Quantity;
 		Assert.Equal("gun_pistol(Clone)", Hand(results.CharacterPosition.GetChild(0).gameObject).GetChild(0).name);
 		Assert.Contains("Complete_Level,Hunt,Bayou,1250,3,1", Sent());
 
 		TapOn("tocamp");
 		Host.Frame();
 		Assert.Equal(("YourCamp", 0, ""), (Application.loadedLevelName, PlayerInfo.GatorProfits, PlayerInfo.CurrentPlayLevel));
+		Application.Quit();
 		Relaunch();
 		Boot();
 		Assert.Equal((1750, 2, 70, 2), (PlayerInfo.SwampBucks, PlayerInfo.Level, PlayerInfo.Experience, PlayerInfo.CajunCoins));
+		Assert.All(owned, o => Assert.Equal(o.Value.ToString(), PlayerInfo.PlayerOwnedItems[o.Key]));
 	}
 
 	[Fact]
