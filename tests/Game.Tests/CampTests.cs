@@ -6,14 +6,21 @@ public class CampTests : GuiScene
 {
 	const string Dock0 = "9f3703ae-aa36-45e0-968d-1aff8280a2ca", Dock1 = "00000001-0000-0000-0000-000000000001", Dock2 = "00000001-0000-0000-0000-000000000000";
 
-	// YourCamp: the HUD, a spot for each building kind and the boat.
+	static readonly string[] Places = { "TheMap", "ConfigureCharacter", "ConfigureBoats", "ConfigureCamp" };
+
+	// YourCamp: the HUD, a spot for each building kind and the boat, and the camp's objects that lead to the other screens,
+	// each with the view the camera moves to.
 	PlayerStats CampScene()
 	{
-		Loading(); GuiCamera(); Input(); Swamp();
+		if (LoadingScreen.m == null) Loading();
+		GuiCamera(); Input(); Swamp();
 		var hud = CampHud();
 		foreach (var kind in new[] { "Dock", "Shop", "House" })
 			Add<SpawnBuilding>(Obj(kind + "_Spot"), s => { s.m_Prefix = kind; s.m_Objects = new[] { 0, 1, 2 }.Select(i => Host.Prefab(new GameObject(kind + i))).ToArray(); });
 		Add<SpawnBoat>(Obj("Boat_Spot", null, 0, -0.5f));
+		var camp = Obj("Camp3dObjects");
+		Add<Camp3dObjects>(camp).m_Objects = Places.Select((scene, i) => new Camp3dObject { name = scene + "_Object", m_Transform = Btn(scene + "_Object", camp, 0.8f * i - 1.2f, -0.8f).transform,
+			Camera_Position = Obj(scene + "_View", camp, i, 5).transform, SceneToLoad = scene }).ToList();
 		return hud;
 	}
 
@@ -45,6 +52,30 @@ public class CampTests : GuiScene
 		PlayerInfo.CajunCoins = 12; PlayerInfo.SwampBucks = 380; PlayerInfo.Level = 2;
 		Host.Frame();
 		Assert.Equal(("12", "380", "2"), (hud.Cajun_Coins.text, hud.Swamp_Bucks.text, hud.Level_Number.text));
+	}
+
+	[Fact]
+	public void PlayEndsInTheCampFreeOfTheLoadingScreenWhoseObjectsLeadToTheMapCharacterBoatsAndBuildings()
+	{
+		BootGame();
+		PlayerInfo.Tutorial_Level = PlayerInfo.MAX_TUTORIAL + 1;
+		var overlay = Obj("Overlay", Add<LoadingScreen>(Obj("LoadingScreen")).gameObject);
+		GuiCamera(); Input();
+		var menu = Obj("MainMenu"); Add<GUIControls_MainMenu>(menu);
+		var play = Btn("Play", menu, 0, 0);
+		Host.Scene("YourCamp", () => { CampScene(); Wake(); });
+		Wake(); Host.Frames(2);
+		Tap(play); Host.Frames(5);
+		Assert.Equal(("YourCamp", false, false), (Application.loadedLevelName, LoadingScreen.ENABLED, overlay.active));
+
+		foreach (var scene in Places)
+		{
+			Host.Scene(scene, () => { });
+			var (eye, view) = (Camera.main.transform, GameObject.Find(scene + "_View").transform.position);
+			Tap(GameObject.Find(scene + "_Object"));
+			Assert.Equal((scene, view), (Application.loadedLevelName, eye.position));
+			LoadingScreen.m.LoadingBegins("YourCamp", true); Host.Frames(5);
+		}
 	}
 
 	[Fact]

@@ -34,6 +34,10 @@ public class LoadingScreen : MonoBehaviour {
 		Show(false);
 	}
 
+	void Update(){
+		if(!ENABLED) Show(false);
+	}
+
 	void Show(bool show){
 		foreach(Transform child in transform) child.gameObject.SetActiveRecursively(show);
 	}
