@@ -3,7 +3,13 @@ using System.Collections;
 
 public class LoadingScreen : MonoBehaviour {
 	public static LoadingScreen m;
-	public static bool ENABLED = false;
+	static bool LOADING = false;
+
+	// Scenes end the loading by clearing this (ResolutionManager, Leaderboards): the overlay goes with it.
+	public static bool ENABLED {
+		get { return LOADING; }
+		set { LOADING = value; if(!value && m != null) m.Show(false); }
+	}
 
 	AsyncOperation loading;
 
@@ -31,11 +37,6 @@ public class LoadingScreen : MonoBehaviour {
 
 	public void ReallyFinishLoading(){
 		ENABLED = false;
-		Show(false);
-	}
-
-	void Update(){
-		if(!ENABLED) Show(false);
 	}
 
 	void Show(bool show){
