@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ResolutionManager : MonoBehaviour {
 
@@ -72,15 +73,15 @@ public class ResolutionManager : MonoBehaviour {
       }
       
       result += child.name + ":";
-      result += child.position.x + "," + child.position.y + "," + child.position.z+";";
+      result += child.position.x.ToString(CultureInfo.InvariantCulture) + "," + child.position.y.ToString(CultureInfo.InvariantCulture) + "," + child.position.z.ToString(CultureInfo.InvariantCulture)+";";
       tk2dSprite sprite = child.gameObject.GetComponent<tk2dSprite>();
       if(sprite != null)
       {
-        result += sprite.scale.x + "," + sprite.scale.y + "," + sprite.scale.z;
+        result += sprite.scale.x.ToString(CultureInfo.InvariantCulture) + "," + sprite.scale.y.ToString(CultureInfo.InvariantCulture) + "," + sprite.scale.z.ToString(CultureInfo.InvariantCulture);
       }
       else
       {
-        result += child.localScale.x + "," + child.localScale.y + "," + child.localScale.z+";";
+        result += child.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + child.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + child.localScale.z.ToString(CultureInfo.InvariantCulture)+";";
       }
       
       result += "|" + Save_Recursive(child);

@@ -231,6 +231,7 @@ public class ToolsTests : Fresh
 		var shot = Host.Played[1];
 		Assert.Equal("frog", shot.clip.name);
 		Assert.Equal(0.8f * 0.7f * 0.5f, shot.volume, 4);
+		Assert.InRange(shot.source.pitch, 0.85f, 1.15f); // 1 give or take the pitch variation
 		Assert.Equal("Temp FX Sounds", shot.source.transform.parent.name);
 		Assert.Equal(2, Host.Played.Count);
 	}

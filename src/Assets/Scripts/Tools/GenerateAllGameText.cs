@@ -331,6 +331,7 @@ public class GenerateAllGameText : MonoBehaviour {
 		// StoreItem
 		output_text += "\n";
 		output_text += "==== StoreItem Name and Description ====";
+		output_text += "\n";
 		for ( int i = 0; i < PlayerInfo.StoreItems.Count; i++ ) {
 			foreach( StoreItem item in PlayerInfo.StoreItems[i] ) {
 				output_text += "NAME: " + item.Name + "\n";

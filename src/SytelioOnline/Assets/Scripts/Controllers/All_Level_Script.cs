@@ -15,7 +15,7 @@ public class AssetbundleTest : MonoBehaviour {
 		Output_Strings = new System.Collections.Generic.List<string>();
 		AssetBundles = new System.Collections.Generic.Dictionary<string,AssetBundle>();
 		
-		Output_Strings.Add("CACHING: (" + Caching.spaceFree.ToString() + " + " + Caching.spaceOccupied.ToString() + ") / " + Caching.maximumAvailableDiskSpace.ToString() + " = " + ((Caching.spaceFree + Caching.spaceOccupied) / Caching.maximumAvailableDiskSpace).ToString());
+		Output_Strings.Add("CACHING: (" + Caching.spaceFree.ToString() + " + " + Caching.spaceOccupied.ToString() + ") / " + Caching.maximumAvailableDiskSpace.ToString() + " = " + ((float)(Caching.spaceFree + Caching.spaceOccupied) / Caching.maximumAvailableDiskSpace).ToString());
 	}
 
 	public void OnGUI()
@@ -88,10 +88,15 @@ public class AssetbundleTest : MonoBehaviour {
 			yield break;
 		}
 		
-		AssetBundles.Add(version_url, bundleWWW.assetBundle);
+		if(AssetBundles.ContainsKey(version_url))
+		{
+			AssetBundles[version_url].Unload(true);
+		}
+		
+		AssetBundles[version_url] = bundleWWW.assetBundle;
 		
 		Output_Strings.Add("Time to Retrieve (" + (Time.time - time).ToString() + ")");
 		
-		Output_Strings.Add("CACHING: (" + Caching.spaceFree.ToString() + " + " + Caching.spaceOccupied.ToString() + ") / " + Caching.maximumAvailableDiskSpace.ToString() + " = " + ((Caching.spaceFree + Caching.spaceOccupied) / Caching.maximumAvailableDiskSpace).ToString());
+		Output_Strings.Add("CACHING: (" + Caching.spaceFree.ToString() + " + " + Caching.spaceOccupied.ToString() + ") / " + Caching.maximumAvailableDiskSpace.ToString() + " = " + ((float)(Caching.spaceFree + Caching.spaceOccupied) / Caching.maximumAvailableDiskSpace).ToString());
     }
 }

@@ -49,6 +49,7 @@ public class AmbientSoundController : MonoBehaviour {
 		if(oneShots.Length != oneShotVolumes.Length)
 		{
 			Debug.Log("Error, oneShots.Length  does not match oneShotVolumes.Length  XXXXXXXXXXXXXXXXXX");
+			enabled = false;
 			return;
 		};
 		
@@ -168,7 +169,7 @@ public class AmbientSoundController : MonoBehaviour {
 				d_pitch -= .5f;
 				d_pitch *= pitchVariation *2;
 			
-				d_pitch = Mathf.Clamp(d_pitch, 0.2f, 2.5f);
+				d_pitch = Mathf.Clamp(1.0f + d_pitch, 0.2f, 2.5f) - 1.0f;
 			
 				PlaySound(oneShots[soundNum], position, 1.0f + d_pitch, vol, false);
 			}
