@@ -170,6 +170,10 @@ public class ConfigureCharacter_Tutorial : MonoBehaviour {
             break;
           case TouchPhase.Ended:
           case TouchPhase.Canceled:
+            if(!string.IsNullOrEmpty(hit_name)){
+              Button_Toggle(hit_name);
+              hit_name = string.Empty;
+            }
             IN_CHARACTER_BOX = false;
             IN_ROTATE_BOX = false;
             break;
@@ -375,6 +379,7 @@ public class ConfigureCharacter_Tutorial : MonoBehaviour {
     PlayerInfo.PlayerOwnedCharacters[PlayerInfo.CurrentCharacterIndex] = string.Join("|",split);
     Debug.Log("Now: "+PlayerInfo.PlayerOwnedCharacters[PlayerInfo.CurrentCharacterIndex]);
     DATA.SET("PlayerOwnedCharacters",UTILITY.STRING_ARRAY_TO_STRING(PlayerInfo.PlayerOwnedCharacters.ToArray()));
+    if(generator == null) return;
     generator.PrepareConfig(PlayerInfo.PlayerOwnedCharacters[PlayerInfo.CurrentCharacterIndex]);
     StartCoroutine(UpdateConfig());
   }

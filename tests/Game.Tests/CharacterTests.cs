@@ -161,6 +161,18 @@ public class CharacterTests : Screens
 	}
 
 	[Fact]
+	public void HeadsTabShowsTheHeadsOfTheCharacterSwitchedTo()
+	{
+		BootScreens();
+		PlayerInfo.PlayerOwnedCharacters.Add("|swamppeople|female|skintan|cap_orange|overalls_blue|tee_white|head3");
+		PlayerInfo.CharacterNames.Add("MARIE");
+		Open("ConfigureCharacter", CharacterScene);
+		TapOn("right");
+		TapOn("heads");
+		Assert.Equal(new[] { 78, 79, 80, 81, 82, 83 }, screen.Options.Select(o => o.GetComponent<tk2dSprite>().spriteId)); // the female heads
+	}
+
+	[Fact]
 	public void HelpBlocksTheScreenUntilClosedAndBackExitsToCamp()
 	{
 		BootScreens();

@@ -170,7 +170,7 @@ public class ResultsTests : Screens
 	}
 
 	[Theory]
-	[InlineData(1, 0, 100, 1, 100, 0)]   // reaching the table's amount is not yet a level: it must be passed
+	[InlineData(1, 0, 100, 2, 0, 2)]     // reaching the table's amount is a level
 	[InlineData(1, 0, 700, 4, 100, 6)]   // three levels in one count (100, 200, 300), 2 coins each
 	[InlineData(10, 990, 20, 11, 0, 2)]  // past the table's last level the bar empties
 	public void XpCountsThroughTheExperienceTable(int level, int xp, int gained, int newLevel, int newXp, int coins)

@@ -82,7 +82,7 @@ public class TutorialTests : Fresh
 		{
 			c.GUI_Camera_one = c.GUI_Camera_two = cam; c.Option_Prefab = option;
 			c.CharacterPosition = Obj("CharacterPosition").transform; c.Selector = Obj("Selector").transform;
-			c.button_info = new Button_Info[0]; c.translator = new int[7];
+			c.button_info = new Button_Info[0]; c.translator = new[] { 0, 0, 0, 7, 3, 0, 2 };   // heads, skin and sex: their places in the config
 			c.NameText = Text();
 			c.Popup_Background = Obj("Popup", 0, 0, null, false, false);
 			c.Popup_Text = Text().gameObject; c.Popup_Text.active = false;
@@ -294,6 +294,22 @@ public class TutorialTests : Fresh
 		Go("MainMenu");
 		TapOn("Play"); Host.Frames(2);
 		Assert.Equal("YourCamp", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void HeadTappedAfterTheCharacterGeneratorCameLateIsKept()
+	{
+		Launch();
+		Host.Resource("CharacterElements", Host.Prefab(new GameObject("not loaded yet")));   // the generator's catalogue
+		Go("ConfigureCharacter_Tutorial");
+		Host.Run(11);                                       // the screen gives up waiting after ten seconds
+		Host.ResourceObjects.Remove("CharacterElements");
+		Assert.Contains("YOUR NAME HERE", Shown);
+		GameObject.Find("3-1-head2").AddComponent<BoxCollider>().size = Vector3.one * 0.25f;
+		TapOn("3-1-head2");
+		Assert.Equal("1", PlayerInfo.PlayerEquippedItems[3]);
+		DATA.GET("PlayerOwnedCharacters", out string saved);
+		Assert.EndsWith("|head2", saved);
 	}
 
 	// --- rules ---

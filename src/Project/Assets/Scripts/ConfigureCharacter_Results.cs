@@ -89,7 +89,7 @@ public class ConfigureCharacter_Results : MonoBehaviour {
 		PlayerInfo.SwampBucks += PlayerInfo.GatorProfits; 
 		DATA.SET("SwampBucks",PlayerInfo.SwampBucks);
 		
-		string profit_string = string.Empty;
+		string profit_string = PlayerInfo.GatorProfits == 0 ? "0" : string.Empty;
 		int profits = PlayerInfo.GatorProfits;
 		int decimal_place = 1;
 		while(profits > 0){
@@ -264,7 +264,7 @@ public class ConfigureCharacter_Results : MonoBehaviour {
 				temp_experiance = 0;
 			}
 			experiance_bar.SetHealth((float)PlayerInfo.Experience/(float)PlayerInfo.ExperienceTable[PlayerInfo.Level]);
-			if(PlayerInfo.Experience > experience_table){
+			if(PlayerInfo.Experience >= experience_table){
 				// EXPERIENCE OVER LEVEL MAX NEXT LEVEL
 				PlayerInfo.Experience -= experience_table;
 				PlayerInfo.Level++;

@@ -127,8 +127,8 @@ public class ConfigureCharacter : MonoBehaviour
 			current_config = UTILITY.STRING_TO_INT_ARRAY(PlayerInfo.PlayerEquippedItems[Current_Tab]);
 		}
 		
-		bool show_female_only = (tab_index == 3 && PlayerInfo.PlayerOwnedCharacters[0].Split('|')[2] != "male");
-		bool show_male_only = (tab_index == 3 && PlayerInfo.PlayerOwnedCharacters[0].Split('|')[2] == "male");
+		bool show_female_only = (tab_index == 3 && PlayerInfo.PlayerOwnedCharacters[PlayerInfo.CurrentCharacterIndex].Split('|')[2] != "male");
+		bool show_male_only = (tab_index == 3 && PlayerInfo.PlayerOwnedCharacters[PlayerInfo.CurrentCharacterIndex].Split('|')[2] == "male");
 		
 		int count = 0;
 		
@@ -350,6 +350,11 @@ public class ConfigureCharacter : MonoBehaviour
 					
 				case TouchPhase.Ended:
 				case TouchPhase.Canceled:					
+					if(!string.IsNullOrEmpty(hit_name))
+					{
+						Button_Toggle(hit_name);
+						hit_name = string.Empty;
+					}
 					IN_CHARACTER_BOX = false;	
 					IN_ROTATE_BOX = false;
 					break;
@@ -549,7 +554,7 @@ public class ConfigureCharacter : MonoBehaviour
 						EquipGun();
 					}
 					
-					CharacterOption co = PlayerInfo.CharacterOptions[Tab_Index][UTILITY.STRING_TO_INT(split_buttons[1])];
+					CharacterOption co = PlayerInfo.CharacterOptions[Tab_Index][UTILITY.STRING_TO_INT(split_buttons[1]) + (Tab_Index == 3 && generalized_character[2] != "male" ? 6 : 0)];
 								
 					ItemInfo_Text.Setup(co.Desc_Text,co.Left_Text,co.Right_Text);
 				}
