@@ -35,7 +35,7 @@ public class Results_2xPopup : MonoBehaviour {
         return;
       }else{
         //seperate gator profits
-        string new_text = string.Empty;
+        string new_text = PlayerInfo.GatorProfits == 0 ? "0" : string.Empty;
         int new_value = PlayerInfo.GatorProfits*2;
         int tmp_value;
         int count = 1;
