@@ -33,11 +33,12 @@ namespace UnityEngine
 		Vector3[] v = new Vector3[0];
 		Vector2[] u = new Vector2[0];
 		int[] t = new int[0];
+		BoneWeight[] w = new BoneWeight[0];
 		public Vector3[] vertices { get { return (Vector3[])v.Clone(); } set { v = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector2[] uv { get { return (Vector2[])u.Clone(); } set { u = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])t.Clone(); } set { t = (int[])value.Clone(); } }
 		public Bounds bounds;
-		public BoneWeight[] boneWeights { get { return new BoneWeight[0]; } }
+		public BoneWeight[] boneWeights { get { return (BoneWeight[])w.Clone(); } set { w = (BoneWeight[])value.Clone(); } }
 		public void RecalculateNormals() { }
 		public void RecalculateBounds()
 		{

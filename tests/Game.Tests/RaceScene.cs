@@ -107,8 +107,8 @@ public static class RaceScene
 		Box(boat, new Vector3(1, 1, 2), false);
 		Add<MeshRenderer>(Obj("boat", boat.transform));
 		Obj("motor", boat.transform, new Vector3(0, 0, -1));
-		foreach (var node in new[] { "driver node", "shooter node" })
-			Add<MeshFilter>(Obj("seat", Obj(node, boat.transform).transform));
+		foreach (var node in new[] { "driver node", "shooter node" })      // each seat's mesh with its bone weights
+			Add<MeshFilter>(Obj("seat", Obj(node, boat.transform).transform)).sharedMesh = new Mesh { boneWeights = new[] { new BoneWeight { weight1 = 0.4f }, new BoneWeight { weight1 = 0.6f } } };
 		Host.Prefab(boat);
 		var bc = Add<Boat_Controller>(boat);
 		bc.FXprefabMotorJet = bc.FXprefabWake = fx;

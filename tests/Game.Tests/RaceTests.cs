@@ -111,6 +111,15 @@ public class RaceTests : Fresh
 		Assert.Equal(new[] { false, false, true, false }, RaceScene.Score.places.Select(p => p.active));
 	}
 
+	[Fact]
+	public void TheSeatsSecondBoneWeightsAreClearedOnceTheBoatsAnimate()
+	{
+		StartRace();
+		var seats = hc.boats.SelectMany(b => b.GetComponentsInChildren<MeshFilter>()).Where(f => f.name == "seat").ToList();
+		Assert.Equal(8, seats.Count);
+		Assert.All(seats, f => Assert.Equal(new[] { 0f, 0f }, f.mesh.boneWeights.Select(w => w.weight1)));
+	}
+
 	[Theory]
 	[InlineData(0, 400, 300)]
 	[InlineData(3, 100, 50)]

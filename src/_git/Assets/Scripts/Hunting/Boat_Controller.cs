@@ -1411,27 +1411,32 @@ public class Boat_Controller : MonoBehaviour
 			{
 				MeshFilter mf;
 				Mesh m;
+				BoneWeight[] w;
 				int n;
 				
 				// driver
 				mf = driver.GetComponentInChildren<MeshFilter>();
 				m = mf.mesh;
-				n = m.boneWeights.Length;
+				w = m.boneWeights;
+				n = w.Length;
 				
 				for (int i = 0; i < n; i++)
                 {
-                    m.boneWeights[i].weight1 = 0.0f;
+                    w[i].weight1 = 0.0f;
                 }
+				m.boneWeights = w;
 		
 				// shooter
 				mf = shooter.GetComponentInChildren<MeshFilter>();
 				m = mf.mesh;
-				n = m.boneWeights.Length;
+				w = m.boneWeights;
+				n = w.Length;
 				
 				for (int i = 0; i < n; i++)
 				{
-					m.boneWeights[i].weight1 = 0.0f;
+					w[i].weight1 = 0.0f;
 				}
+				m.boneWeights = w;
 			}
 		}
 		
