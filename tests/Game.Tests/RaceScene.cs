@@ -17,10 +17,11 @@ public static class RaceScene
 	public static Dictionary<string, AudioClip> Clips = new Dictionary<string, AudioClip>();
 
 	// Registers the race level and the results scene; the caller loads the level.
-	public static void Register(string level, int laps = 2)
+	// With oldStats the boats use the old stat system (an AI boat takes the player's boat's stats).
+	public static void Register(string level, int laps = 2, bool oldStats = false)
 	{
 		Clips.Clear(); held.Clear();
-		Host.Scene(level, () => Build(laps));
+		Host.Scene(level, () => Build(laps, oldStats));
 		Host.Scene("ConfigureCharacter_Results", BuildResults);
 	}
 
@@ -36,7 +37,7 @@ public static class RaceScene
 	static AudioClip Clip(string name) { return Clips[name] = Host.NewAudioClip(name, 1); }
 	static BoxCollider Box(GameObject g, Vector3 size, bool trigger) { var b = Add<BoxCollider>(g); b.size = size; b.isTrigger = trigger; return b; }
 
-	static void Build(int laps)
+	static void Build(int laps, bool oldStats)
 	{
 		var cam = Obj("Main Camera", null, new Vector3(-7, 10, -7), "MainCamera");
 		cam.transform.rotation = Quaternion.LookRotation(new Vector3(7, -10, 7));
@@ -80,7 +81,7 @@ public static class RaceScene
 		var hc = Add<GatorHunting_Controller>(Obj("gatorHuntManager"));
 		hc.RACING = true;
 		hc.tweakRACE_laps = laps;
-		hc.prefabBoat = BoatPrefab();
+		hc.prefabBoat = BoatPrefab(oldStats);
 		hc.prefabNavBot = Host.Prefab(new GameObject("NavBot")); Add<NavMeshAgent>(hc.prefabNavBot);
 		var gun = new GameObject("Gun"); Obj("muzzle", gun.transform); Host.Prefab(gun); Add<gunScript>(gun);
 		hc.prefabGuns = new[] { gun };
@@ -99,7 +100,7 @@ public static class RaceScene
 		hc.sound_reloadGun = Clip("reload");
 	}
 
-	static GameObject BoatPrefab()
+	static GameObject BoatPrefab(bool oldStats)
 	{
 		var fx = Host.Prefab(new GameObject("FX")); Add<ParticleEmitter>(fx); Add<ParticleAnimator>(fx);
 		var boat = new GameObject("Boat");
@@ -112,6 +113,7 @@ public static class RaceScene
 		Host.Prefab(boat);
 		var bc = Add<Boat_Controller>(boat);
 		bc.FXprefabMotorJet = bc.FXprefabWake = fx;
+		bc.OLD_STAT_SYSTEM = oldStats;
 		return boat;
 	}
 

@@ -8,11 +8,12 @@ public class RaceTests : Fresh
 	Boat_Controller me;
 
 	// The player goes from the map into a race level: the loading screen loads it and the race counts down.
-	void StartRace(int laps = 2)
+	void StartRace(int laps = 2, bool oldStats = false, int boat = -1)
 	{
 		Boot();
+		if (boat >= 0) PlayerInfo.CurrentBoatIndex = boat;
 		new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
-		RaceScene.Register("Race_Bayou", laps);
+		RaceScene.Register("Race_Bayou", laps, oldStats);
 		LoadingScreen.m.LoadingBegins("Race_Bayou", true);
 		RaceScene.UntilStart();
 		hc = RaceScene.Hunt;
@@ -118,6 +119,24 @@ public class RaceTests : Fresh
 		var seats = hc.boats.SelectMany(b => b.GetComponentsInChildren<MeshFilter>()).Where(f => f.name == "seat").ToList();
 		Assert.Equal(8, seats.Count);
 		Assert.All(seats, f => Assert.Equal(new[] { 0f, 0f }, f.mesh.boneWeights.Select(w => w.weight1)));
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]                                          // the AI takes the player's fastest boat: at its speed cap
+	public void AnAiBoatBehindIsSpedUpFromItsOwnStatsAndSlowedBackWhenAhead(bool oldStats)
+	{
+		StartRace(2, oldStats, 0);
+		var ai = hc.boats[3];
+		var (spd, acc) = (ai.maxBoatSpd, ai.boatAccel);
+		Assert.Equal(oldStats ? 8.10f * 0.8f : Mathf.Lerp(3.5f, 8f, 2 / 22f) * 1.05f * 0.9f, spd, 3);   // eased for a level 1 player
+		RaceScene.Through(me, 0, 1);
+		RaceScene.Through(ai, 0);                               // behind the player: about 7% faster
+		Assert.InRange(ai.maxBoatSpd / spd, 1.06f, 1.07f);
+		Assert.InRange(ai.boatAccel / acc, 1.06f, 1.07f);
+		RaceScene.Through(ai, 1, 2);                            // level, then ahead: back as it was set up
+		Assert.Equal(spd, ai.maxBoatSpd, 3);
+		Assert.Equal(acc, ai.boatAccel, 3);
 	}
 
 	[Theory]

@@ -711,9 +711,6 @@ public class Boat_Controller : MonoBehaviour
 				boatAccel =    		Mathf.Lerp(0.8f, 	1.60f, levelDiff ) * boatSkill;
 				boatTurnRate = 		Mathf.Lerp(0.75f, 	1.1f, levelDiff ) * boatSkill; // this does the turn rate at at angle value - the higher the tighter it turns
 
-				baseBoatAccel = boatAccel;
-				baseBoatSpeed = maxBoatSpd;
-
 				if (PlayerInfo.Level < 3)
 				{
 					maxBoatSpd *= 0.90f;
@@ -723,6 +720,10 @@ public class Boat_Controller : MonoBehaviour
 				}
 
 			}
+
+			// rubberBanding scales these by the skill: the stats as capped and eased above, at skill 1
+			baseBoatAccel = boatAccel / boatSkill;
+			baseBoatSpeed = maxBoatSpd / boatSkill;
 		}
 	
 			
