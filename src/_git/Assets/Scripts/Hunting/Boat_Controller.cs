@@ -481,6 +481,7 @@ public class Boat_Controller : MonoBehaviour
 					backupLeft = false;
 				}
 								
+				backupForwards = false;
 				if (Random.value < 0.25f)
 				{
 					backupForwards = true;
@@ -1854,7 +1855,10 @@ public class Boat_Controller : MonoBehaviour
 		gunDir.y = 0;
 		gunDir.Normalize();
 		
-		gun.transform.forward = gunDir;
+		if (gun != null)
+		{
+			gun.transform.forward = gunDir;
+		}
 		
 		
 		if (Next_Shot > 0)
