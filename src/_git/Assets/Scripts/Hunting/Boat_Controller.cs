@@ -481,6 +481,7 @@ public class Boat_Controller : MonoBehaviour
 					backupLeft = false;
 				}
 								
+				backupForwards = false;
 				if (Random.value < 0.25f)
 				{
 					backupForwards = true;
@@ -711,9 +712,6 @@ public class Boat_Controller : MonoBehaviour
 				boatAccel =    		Mathf.Lerp(0.8f, 	1.60f, levelDiff ) * boatSkill;
 				boatTurnRate = 		Mathf.Lerp(0.75f, 	1.1f, levelDiff ) * boatSkill; // this does the turn rate at at angle value - the higher the tighter it turns
 
-				baseBoatAccel = boatAccel;
-				baseBoatSpeed = maxBoatSpd;
-
 				if (PlayerInfo.Level < 3)
 				{
 					maxBoatSpd *= 0.90f;
@@ -723,6 +721,10 @@ public class Boat_Controller : MonoBehaviour
 				}
 
 			}
+
+			// rubberBanding scales these by the skill: the stats as capped and eased above, at skill 1
+			baseBoatAccel = boatAccel / boatSkill;
+			baseBoatSpeed = maxBoatSpd / boatSkill;
 		}
 	
 			
@@ -1411,27 +1413,32 @@ public class Boat_Controller : MonoBehaviour
 			{
 				MeshFilter mf;
 				Mesh m;
+				BoneWeight[] w;
 				int n;
 				
 				// driver
 				mf = driver.GetComponentInChildren<MeshFilter>();
 				m = mf.mesh;
-				n = m.boneWeights.Length;
+				w = m.boneWeights;
+				n = w.Length;
 				
 				for (int i = 0; i < n; i++)
                 {
-                    m.boneWeights[i].weight1 = 0.0f;
+                    w[i].weight1 = 0.0f;
                 }
+				m.boneWeights = w;
 		
 				// shooter
 				mf = shooter.GetComponentInChildren<MeshFilter>();
 				m = mf.mesh;
-				n = m.boneWeights.Length;
+				w = m.boneWeights;
+				n = w.Length;
 				
 				for (int i = 0; i < n; i++)
 				{
-					m.boneWeights[i].weight1 = 0.0f;
+					w[i].weight1 = 0.0f;
 				}
+				m.boneWeights = w;
 			}
 		}
 		
@@ -1848,7 +1855,10 @@ public class Boat_Controller : MonoBehaviour
 		gunDir.y = 0;
 		gunDir.Normalize();
 		
-		gun.transform.forward = gunDir;
+		if (gun != null)
+		{
+			gun.transform.forward = gunDir;
+		}
 		
 		
 		if (Next_Shot > 0)
