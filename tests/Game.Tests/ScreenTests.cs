@@ -149,6 +149,8 @@ public class ScreenTests : GuiScene
 		Wake();
 		Drag(480, 320, 0, 100);
 		Assert.Equal(-0.5f, area.transform.position.y, 3);
+		Drag(100, 600, 0, 60);           // a later drag outside the box: no scroll
+		Assert.Equal(-0.5f, area.transform.position.y, 3);
 	}
 
 	[Theory]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,19 @@ public class UtilityTests : Fresh
 	}
 
 	[Fact]
+	public void FloatsReadWhatTheyWriteUnderACommaDecimalCulture()
+	{
+		var was = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.Equal(new[] { 1.5f, 2f }, UTILITY.STRING_TO_FLOAT_ARRAY(UTILITY.FLOAT_ARRAY_TO_STRING(new[] { 1.5f, 2f })));
+			Assert.Equal(new Vector3(1, 2.5f, -3), UTILITY.STRING_TO_VECTOR3(UTILITY.VECTOR3_TO_STRING(new Vector3(1, 2.5f, -3))));
+		}
+		finally { CultureInfo.CurrentCulture = was; }
+	}
+
+	[Fact]
 	public void StoreInfoListsLevelStatsAndEffectsOfTheShippedItems()
 	{
 		Boot();
@@ -31,6 +45,12 @@ public class UtilityTests : Fresh
 		var bait = PlayerInfo.StoreItems[2].First(i => i.effects.Count > 1);
 		Assert.Contains("Effects:\n", UTILITY.GENERATEINFO(bait));
 		Assert.Contains(bait.effects.Values.First(e => e.ContainsKey("InternalName"))["InternalName"], UTILITY.GENERATEINFO(bait).Split('|')[1]);
+
+		// the bait's BaseStats entry has no name to show, so it adds no row on either side
+		var lure = PlayerInfo.StoreItems[2].First(i => i.Name == "Thrasher Lure");
+		string shown = UTILITY.GENERATEINFO(lure);
+		lure.effects.Remove("BaseStats");
+		Assert.Equal(UTILITY.GENERATEINFO(lure), shown);
 	}
 
 	[Fact]
@@ -39,5 +59,7 @@ public class UtilityTests : Fresh
 		Boot();
 		Assert.Equal("aa \nbb \ncc", UTILITY.WRAP_A_STRING("aa bb cc", 20));
 		Assert.Equal("aa bb", UTILITY.WRAP_A_STRING("aa bb", 40));
+		Assert.Equal("Gators \nbite \nwhen \nthe \nwater is \nwarm.", UTILITY.WRAP_A_STRING("Gators bite when the water is warm.", 53));
+		Assert.Equal("Gators bite \nwhen the \nwater is \nwarm.", UTILITY.WRAP_A_STRING("Gators bite when the water is warm.", 90));
 	}
 }

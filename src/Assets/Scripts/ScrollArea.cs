@@ -31,6 +31,7 @@ public class ScrollArea : MonoBehaviour
 			break;
 		case TouchPhase.Ended:
 		case TouchPhase.Canceled:
+			SCROLLING = false;
 			break;
 		case TouchPhase.Moved:
 			if(SCROLLING)
@@ -68,10 +69,11 @@ public class ScrollArea : MonoBehaviour
 	
 	private void DrawBox(Rect box)
 	{
-		Vector3 ur = new Vector3(box.width , box.y, 0);
-		Vector3 ul = new Vector3(box.x, box.y, 0);
-		Vector3 dl = new Vector3(box.x, box.height, 0);
-		Vector3 dr = new Vector3(box.width, box.height, 0);
+		Vector3 c = transform.position + new Vector3(box.x, box.y, 0);
+		Vector3 ur = c + new Vector3(box.width / 2, box.height / 2, 0);
+		Vector3 ul = c + new Vector3(-box.width / 2, box.height / 2, 0);
+		Vector3 dl = c + new Vector3(-box.width / 2, -box.height / 2, 0);
+		Vector3 dr = c + new Vector3(box.width / 2, -box.height / 2, 0);
 		
 		Gizmos.DrawSphere(ur, 0.01f);
 		Gizmos.DrawSphere(ul, 0.01f);

@@ -328,7 +328,8 @@ public bool LEFTBLACK = false;
 				break;
 			case TouchPhase.Ended:
 			case TouchPhase.Canceled:
-				SCROLLING = -1;
+				if(SCROLLING == entry.Key)
+					SCROLLING = -1;
 				break;
 			case TouchPhase.Moved:
 

@@ -69,19 +69,19 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], out val );
+		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], out val2 );
+		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
 		}
 		float val3;
-		worked = float.TryParse( params_array[ 2 ], out val3 );
+		worked = float.TryParse( params_array[ 2 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val3 );
 		if( !worked )
 		{
 			val3 = 0.0f;
@@ -100,13 +100,13 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], out val );
+		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], out val2 );
+		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
@@ -125,25 +125,25 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], out val );
+		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], out val2 );
+		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
 		}
 		float val3;
-		worked = float.TryParse( params_array[ 2 ], out val3 );
+		worked = float.TryParse( params_array[ 2 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val3 );
 		if( !worked )
 		{
 			val3 = 0.0f;
 		}
 		float val4;
-		worked = float.TryParse( params_array[ 3 ], out val4 );
+		worked = float.TryParse( params_array[ 3 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val4 );
 		if( !worked )
 		{
 			val4 = 0.0f;
@@ -159,7 +159,7 @@ public class UTILITY : object
 		float val = 0.0f;
 		for( int i = 0; i < params_array.Length; i++ )
 		{
-			bool worked = float.TryParse( params_array[ i ], out val );
+			bool worked = float.TryParse( params_array[ i ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
 			if( !worked )
 			{
 				return new float[0];
@@ -200,11 +200,11 @@ public class UTILITY : object
 		}
 
 		int index = 0;
-		string ret_val = float_array[ index ].ToString();
+		string ret_val = float_array[ index ].ToString( System.Globalization.CultureInfo.InvariantCulture );
 		while( index < float_array.Length - 1 )
 		{
 			++index;
-			ret_val += "," + float_array[ index ].ToString();
+			ret_val += "," + float_array[ index ].ToString( System.Globalization.CultureInfo.InvariantCulture );
 		}
 		return ret_val;
 	}
@@ -245,7 +245,7 @@ public class UTILITY : object
 
 	public static string VECTOR3_TO_STRING( Vector3 vector3 )
 	{
-		return ( vector3.x + "," + vector3.y + "," + vector3.z );
+		return ( vector3.x.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "," + vector3.y.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "," + vector3.z.ToString( System.Globalization.CultureInfo.InvariantCulture ) );
 	}
 
 	public static string WRAP_A_STRING( string text, int max_width )
@@ -265,7 +265,7 @@ public class UTILITY : object
 			}
 			else
 			{
-				word_width += 1;
+				word_width += letter_width;
 			}
 			word += c;
 			line_width += letter_width;
@@ -273,7 +273,7 @@ public class UTILITY : object
 			{
 				end_word = true;
 			}
-			else if( ( line_width + word_width ) > max_width )
+			else if( c != ' ' && line_width > max_width )
 			{
 				my_returned_text += "\n";
 				line_width = word_width;
@@ -319,9 +319,9 @@ public class UTILITY : object
 			foreach( KeyValuePair<string,Dictionary<string,string> > pair in store_item.effects )
 			{
 				//prepartion for "Effects:" label is done here
-				ret_names += "\n";
 				if( pair.Key != "BaseStats" )
 				{
+					ret_names += "\n";
 					ret_values += pair.Value["InternalName"] + "\n";
 				}
 			}
