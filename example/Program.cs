@@ -64,7 +64,7 @@ Host.Scene("MainMenu", () =>
 	menu.AddComponent<GUIControls_MainMenu>();
 	foreach (var (name, y) in new[] { ("Play", 100), ("Options", 0), ("About", -100) })
 		Add<BoxCollider>(menu, name, new Vector3(0, y, 0)).size = new Vector3(200, 60, 1);
-	foreach (Transform b in menu.transform) b.gameObject.AddComponent<Report_Button>();
+	foreach (Transform b in menu.transform) { b.gameObject.layer = 10; b.gameObject.AddComponent<Report_Button>(); }
 	menu.active = true;
 });
 Host.Scene("Tutorial", () => { });

@@ -28,6 +28,7 @@ public abstract class Screens : Fresh
 	protected static GameObject Button(string name, Transform parent, float x, float y, float z = 0)
 	{
 		var g = Obj(name, parent, x, y, z);
+		g.layer = 10;
 		g.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.05f);
 		return g;
 	}

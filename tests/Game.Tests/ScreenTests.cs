@@ -36,6 +36,7 @@ public abstract class GuiScene : Fresh
 	protected GameObject Btn(string name, GameObject parent, float x, float y, bool report = true)
 	{
 		var g = Obj(name, parent, x, y);
+		g.layer = 10;
 		Add<BoxCollider>(g, b => b.size = new Vector3(0.2f, 0.2f, 1));
 		if (report) Add<Report_Button>(g);
 		return g;
@@ -106,6 +107,8 @@ public class ScreenTests : GuiScene
 		var root = Obj("ConfigureCamp"); Add<ConfigureCamp>(root);
 		var exit = Btn("exit", root, 1.2f, 0.8f);
 		var look = exit.GetComponent<Report_Button>(); look.on = Obj("on", exit); look.off = Obj("off", exit);
+		var water = Obj("water"); water.transform.position = new Vector3(0, 0, -1);   // a scene object in front, off the GUI layer
+		Add<BoxCollider>(water, b => b.size = new Vector3(5, 5, 0.1f));
 		Wake(); Host.Frames(4);
 
 		var p = At(exit);

@@ -61,6 +61,7 @@ public abstract class StartScenes : Fresh
 		var g = new GameObject(name);
 		g.transform.parent = parent.transform;
 		g.transform.position = new Vector3(x, y, 0);
+		g.layer = 10;
 		if (w > 0) g.AddComponent<BoxCollider>().size = new Vector3(w, 60, 1);
 		return g.transform;
 	}

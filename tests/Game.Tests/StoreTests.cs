@@ -37,7 +37,7 @@ public class StoreTests : Fresh
 	static GameObject Obj(string name, Transform parent, Vector3 at, Vector3 box = default)
 	{
 		var g = new GameObject(name);
-		g.transform.parent = parent; g.transform.localPosition = at;
+		g.transform.parent = parent; g.transform.localPosition = at; g.layer = 10;
 		if (box != Vector3.zero) g.AddComponent<BoxCollider>().size = box;
 		return g;
 	}

@@ -41,7 +41,7 @@ public class TutorialTests : Fresh
 	static GameObject Obj(string name, float x = 0, float y = 0, Transform parent = null, bool box = false, bool on = true)
 	{
 		var g = new GameObject(name);
-		g.transform.parent = parent; g.transform.localPosition = new Vector3(x, y, 0);
+		g.transform.parent = parent; g.transform.localPosition = new Vector3(x, y, 0); g.layer = 10;
 		if (box) g.AddComponent<BoxCollider>();
 		g.active = on;
 		return g;

@@ -64,7 +64,7 @@ public class INPUT : MonoBehaviour
 			Ray ray = m_Camera.ScreenPointToRay(touch.current_position);
 			
 			// RAYCAST HIT
-			if (Physics.Raycast(ray, out hit, (1 << GUI_LAYER))) 
+			if (Physics.Raycast(ray, out hit, Mathf.Infinity, (1 << GUI_LAYER))) 
 			{
 				// START NEW GUI TOUCH
 				if (!touch.touched_object.ContainsKey(m_TouchID))
