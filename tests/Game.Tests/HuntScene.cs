@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The hunt level "Hunt_Bayou" as its Unity scene holds it, the prefabs the code loads, and a player's hands on it.
+// A hunt level ("Hunt_Bayou" unless told) as its Unity scene holds it, the prefabs the code loads, and a player's hands on it.
 public static class HuntScene
 {
 	public const int BaitSpriteId = 40;
@@ -65,7 +65,7 @@ public static class HuntScene
 	}
 
 	// The game as the player reaches the hunt: boot objects, loading screen, prefabs under Resources, then the level loads.
-	public static GatorHunting_Controller Start(Func<GameObject> boot, float huntTime = 90, params pickupTypes[] pickups)
+	public static GatorHunting_Controller Start(Func<GameObject> boot, float huntTime = 90, string level = "Hunt_Bayou", params pickupTypes[] pickups)
 	{
 		UnityEngine.Random.seed = 7;
 		HuntTime = huntTime; Pickups = pickups.Length > 0 ? pickups : new[] { pickupTypes.cash };
@@ -76,10 +76,10 @@ public static class HuntScene
 		var gun = Obj("gun_pistol"); Obj("muzzle", gun, 0, 0, 0.3f).Add<MeshRenderer>(); gun.Add<gunScript>();
 		Host.Resource("guns/gun_pistol", Prefab(gun));
 		Obj("LoadingScreen").Add<LoadingScreen>(); Wake();
-		Host.Scene("Hunt_Bayou", Build);
+		Host.Scene(level, Build);
 		Host.Scene("ConfigureCharacter_Results", () => { });
-		LoadingScreen.m.LoadingBegins("Hunt_Bayou", true);
-		for (int i = 0; i < 5 && (Application.loadedLevelName != "Hunt_Bayou" || Ctl.m_GameState == GameState.loading); i++) Host.Frame();
+		LoadingScreen.m.LoadingBegins(level, true);
+		for (int i = 0; i < 5 && (Application.loadedLevelName != level || Ctl.m_GameState == GameState.loading); i++) Host.Frame();
 		return Ctl;
 	}
 
@@ -91,7 +91,7 @@ public static class HuntScene
 		c.Bullet_Prefabs = new[] { Prefab(Obj("bullet").Add<Bullet>().gameObject) };
 		c.prefabNavBot = Prefab(Obj("navbot").Add<NavMeshAgent>().gameObject);
 		c.prefabTrapModel = Prefab(Obj("trap model"));
-		var bait = Sprite("bait", BaitSpriteId, 0.3f); Text("type", bait); Text("count", bait);
+		var bait = Sprite("bait", BaitSpriteId, 0.3f); bait.layer = 10; /* the bait menu's tap layer */ Text("type", bait); Text("count", bait);
 		c.prefabBaitSprite = Prefab(bait);
 		var aim = Obj("aimer arc"); aim.Add<MeshFilter>(f => f.sharedMesh = Quad()); aim.Add<MeshRenderer>();
 		c.prefabAimerArc = Prefab(aim);
@@ -102,8 +102,8 @@ public static class HuntScene
 		c.prefabGators = new[] { Gator("small", 60, 10), Gator("normal", 100, 25), Gator("sneaky", 120, 30), Gator("fast", 140, 35), Gator("giant", 250, 60), Gator("thrasher", 180, 45), Gator("aggressive", 200, 50) };
 		c.prefabGuns = new[] { Host.ResourceObjects["guns/gun_pistol"] as GameObject };
 		c.prefabBoat = Host.ResourceObjects["boats/boat_bass"] as GameObject;
-		c.prefabTrapSprite = Prefab(Sprite("trap sprite", 2, 1));
-		var arrow = Sprite("arrow", 14, 1); arrow.Add<gui3d>(g => { g.bounceY = true; g.bounceScaleUp = 0.1f; g.bounceFreq = 1; });
+		c.prefabTrapSprite = Prefab(Sprite("trap sprite", 2, 1)); c.prefabTrapSprite.layer = 14; // the hunt's tap layer
+		var arrow = Sprite("arrow", 14, 1); arrow.layer = 14; arrow.Add<gui3d>(g => { g.bounceY = true; g.bounceScaleUp = 0.1f; g.bounceFreq = 1; });
 		c.prefabArrowSprite = Prefab(arrow);
 		c.prefabPointerSprite = Prefab(Sprite("pointer", 14, 0));
 		var slide = Text("slide text"); slide.Add<slideOffScreen>();

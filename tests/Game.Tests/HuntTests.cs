@@ -11,6 +11,7 @@ public class HuntTests : Fresh
 	bool Shown(string text) { return Object.FindObjectsOfType(typeof(tk2dTextMesh)).Any(t => ((tk2dTextMesh)t).text == text); }
 
 	string ducks; // Duck Bait owned and equipped in the second bait slot, as the camp would have saved it
+	string level = "Hunt_Bayou";
 
 	void Begin(float huntTime = 90, params pickupTypes[] pickups)
 	{
@@ -19,28 +20,30 @@ public class HuntTests : Fresh
 			var g = Boot();
 			if (ducks != null) { PlayerInfo.PlayerEquippedItems[4] = "0,1,-1,-1,-1,-1"; PlayerInfo.PlayerOwnedItems[Duck] = ducks; }
 			return g;
-		}, huntTime, pickups);
+		}, huntTime, level, pickups);
 		Assert.Equal(GameState.Countdown, c.m_GameState);
 		Host.Run(4);
 		Assert.Equal(GameState.Hunting, c.m_GameState);
 	}
 
-	// Next to the nearest trap, taps it and waits for the bait menu; returns the trap.
-	int OpenBaitMenu()
+	// Next to the nearest trap, taps it (through a cypress branch in front of its icon if told) and waits for the bait menu; returns the trap.
+	int OpenBaitMenu(bool branch = false)
 	{
 		int i = HuntScene.NearestTrap(Me.transform.position);
 		HuntScene.Put(c.trapTriggers[i].transform.position + new Vector3(-1, 0, -1));
 		Host.Frame();
-		HuntScene.TapWorld(c.traps[i].spriteMain.transform.position);
+		var icon = c.traps[i].spriteMain.transform.position;
+		if (branch) new GameObject("cypress branch").AddComponent<BoxCollider>().transform.position = Vector3.Lerp(Camera.main.transform.position, icon, 0.5f);
+		HuntScene.TapWorld(icon);
 		Assert.Equal(GameState.ChoosingBait, c.m_GameState);
 		Host.Run(1);
 		return i;
 	}
 
 	// Next to a trap, taps it and picks the bait of a menu slot.
-	int Bait(int slot)
+	int Bait(int slot, bool branch = false)
 	{
-		int i = OpenBaitMenu();
+		int i = OpenBaitMenu(branch);
 		HuntScene.TapGui(c.baitSprites[slot].transform.position);
 		return i;
 	}
@@ -134,6 +137,18 @@ public class HuntTests : Fresh
 		Assert.Equal(("BASIC", "", "SMALL", "3", ""), (Show(0, "type"), Show(0, "count"), Show(1, "type"), Show(1, "count"), Show(2, "type")));
 	}
 
+	// Taps reach the trap icons' layer, not a branch in front; the bait's attract time (Chicken Trap: 20 to 30 s, give or
+	// take a fifth) times its own trap and leaves the level's wait time as it was.
+	[Fact]
+	public void ATrapTappedBehindABranchWaitsForItsBait()
+	{
+		Begin();
+		int i = Bait(0, true);
+		Assert.Equal(trapStatesEnum.myTrap, c.traps[i].trapState);
+		Assert.Equal(10, c.tweakTrapWaitTime);
+		Assert.InRange(c.traps[i].timer, 15, 36);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -174,6 +189,24 @@ public class HuntTests : Fresh
 		}
 		Assert.Equal(health <= 0, g.state == gatorScript.gatorStates.died);
 		Assert.Equal(health <= 0, !g.GetComponent<Collider>().enabled);
+	}
+
+	// A gator that approaches or charges swims at the boat near its home.
+	[Theory]
+	[InlineData(gatorScript.gatorStates.aproachBoat)]
+	[InlineData(gatorScript.gatorStates.chargeBoat)]
+	public void AGatorGoesForTheBoatNearItsHome(gatorScript.gatorStates state)
+	{
+		Begin();
+		var g = ((GameObject)Object.Instantiate(c.prefabGators[1], new Vector3(12, 0, 12), Quaternion.identity)).GetComponent<gatorScript>();
+		g.setTarget(Me);
+		HuntScene.Put(new Vector3(12, 0, 15));
+		Host.Frame();
+		g.changeGatorState(state);
+		float Gap() { var d = Me.transform.position - g.transform.position; d.y = 0; return d.magnitude; }
+		float before = Gap();
+		Host.Run(0.5f);
+		Assert.InRange(Gap(), 0, before - 0.3f);
 	}
 
 	[Theory]
@@ -248,6 +281,24 @@ public class HuntTests : Fresh
 		for (int k = 0; k < 20 && Application.loadedLevelName == "Hunt_Bayou"; k++) Host.Run(1);
 		Assert.Equal("ConfigureCharacter_Results", Application.loadedLevelName);
 		Assert.Equal((place, bucks, xp), (PlayerInfo.MyPlace, PlayerInfo.GatorProfits, PlayerInfo.SwamperExperience));
+	}
+
+	// The practice hunt keeps the scores as the AIs took them: AI 1 has $60, AI 2 $120; AI 1 collects a small gator ($60).
+	[Fact]
+	public void AnAIsGatorGoesToItsOwnScore()
+	{
+		level = "GatorHunting";
+		Begin();
+		c.huntResultCash[1] = PlayerInfo.Scores[1] = 60; c.huntResultCash[2] = PlayerInfo.Scores[2] = 120;
+		int i = HuntScene.NearestTrap(c.boats[1].transform.position);
+		var g = ((GameObject)Object.Instantiate(c.prefabGators[0], c.trapTriggers[i].transform.position, Quaternion.identity)).GetComponent<gatorScript>();
+		g.setTarget(c.boats[1]);
+		Host.Frame();
+		g.changeGatorState(gatorScript.gatorStates.died);
+		c.traps[i].mainObj = g.gameObject; c.traps[i].ownerID = 1; c.traps[i].deadTimer = 3; c.traps[i].trapState = trapStatesEnum.aiGator;
+		c.boats[1].transform.position = g.transform.position + Vector3.right;
+		Host.Frame();
+		Assert.Equal((120, 120, 120, 120), (c.huntResultCash[1], c.huntResultCash[2], PlayerInfo.Scores[1], PlayerInfo.Scores[2]));
 	}
 
 	[Fact]

@@ -221,7 +221,7 @@ public class GatorHunting_Controller : MonoBehaviour
     
     private void getLevelDiff ()
     {
-        if ( Application.loadedLevelName != string.Empty && !Application.loadedLevelName.StartsWith ( "Tutorial" ) )
+        if ( Application.loadedLevelName != string.Empty && !Application.loadedLevelName.StartsWith ( "Tutorial" ) && PlayerInfo.LevelRequirements.ContainsKey ( Application.loadedLevelName ) )
         {
             levelDifficulty = PlayerInfo.LevelRequirements [ Application.loadedLevelName ].RequiredLevel / 22f;
         }
@@ -281,6 +281,7 @@ public class GatorHunting_Controller : MonoBehaviour
         // damage reduction
 		if ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects.ContainsKey ( "Damage Reduction" ) ) {
 			float chance = UTILITY.STRING_TO_FLOAT ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects [ "Damage Reduction" ] [ "Chance" ] );
+			PlayerInfo.baitSlots[ baitSlot ].damageReductionPercent = 0;
 			if ( UnityEngine.Random.Range(0.0f, 100.0f) < chance )
 			{
 				float val = UTILITY.STRING_TO_FLOAT ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects [ "Damage Reduction" ] [ "Percent" ] );
@@ -293,6 +294,7 @@ public class GatorHunting_Controller : MonoBehaviour
 		// slow
 		if ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects.ContainsKey ( "Slow" ) ) {
 			float chance = UTILITY.STRING_TO_FLOAT ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects [ "Slow" ] [ "Chance" ] );
+			PlayerInfo.baitSlots[ baitSlot ].slowPercent = 0;
 			if ( UnityEngine.Random.Range(0.0f, 100.0f) < chance )
 			{
 				float val = UTILITY.STRING_TO_FLOAT ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects [ "Slow" ] [ "Percent" ] );
@@ -526,7 +528,7 @@ public class GatorHunting_Controller : MonoBehaviour
 
                     offset = offset.normalized;
 
-					float ang = -45;
+					float ang = -45 * Mathf.Deg2Rad;
 
                     Vector3 vect = Vector3.zero;
                     float cs = Mathf.Sin(ang);
@@ -1193,13 +1195,13 @@ public class GatorHunting_Controller : MonoBehaviour
                         baitSlotSelected=0;
                         aiTapped = -1;
                     }
-                    int bSlot = traps [ i ].baitSlot;
+                    int bSlot = baitSlotSelected;
                     traps [ i ].timer = tweakTrapWaitTime;
                     if ( PlayerInfo.baitSlots [ bSlot ].attractTime > 0 ) {
-                        tweakTrapWaitTime = PlayerInfo.baitSlots [ bSlot ].attractTime;
+                        traps [ i ].timer = PlayerInfo.baitSlots [ bSlot ].attractTime;
                     }
                     
-                     tweakTrapWaitTime *= UnityEngine.Random.Range(0.8f,1.2f);
+                     traps [ i ].timer *= UnityEngine.Random.Range(0.8f,1.2f);
                     traps[i].baitType = (baitTypes)baitSelected;
                     traps[i].baitSlot = baitSlotSelected;
                     
@@ -1368,6 +1370,7 @@ public class GatorHunting_Controller : MonoBehaviour
                                         if ( PlayerInfo.Scores [ p ] == huntResultCash [ traps [ i ].ownerID ] ) {
                                             PlayerInfo.Scores [ p ] += gatorScrip.twk_stat_dollars;
                                             huntResultCash [ traps [ i ].ownerID ] += gatorScrip.twk_stat_dollars;
+                                            break;
                                         }
                                     }
                                 }
@@ -1617,7 +1620,7 @@ public class GatorHunting_Controller : MonoBehaviour
                         
                         if ( boatIX < 1 ) {
                             Debug.Log ( "potential problem ai boat index (1-3) = " + boatIX );
-                            boatIX = UnityEngine.Random.Range ( 1, 3 );
+                            boatIX = UnityEngine.Random.Range ( 1, 4 );
                         }
                         aiTapped = boatIX;
                         traps [ i ].ownerID = boatIX;
@@ -1893,7 +1896,7 @@ public class GatorHunting_Controller : MonoBehaviour
                     if ( PlayerInfo.m.LOADED_BOATS ) {
                         int max = PlayerInfo.m.boat_prefabs.Length;
                         if ( max > 0 ) {
-                            boatIX = UnityEngine.Random.Range ( 0, max-1 );
+                            boatIX = UnityEngine.Random.Range ( 0, max );
                             boatId = PlayerInfo.StoreItems [ 0 ] [ boatIX ].ToolID;
                             string preStr = PlayerInfo.m.boat_prefabs [ boatIX ];
                             if ( preStr != string.Empty ) {
@@ -1988,7 +1991,7 @@ public class GatorHunting_Controller : MonoBehaviour
 
                 RaycastHit hit = new RaycastHit ( );
                 Ray ray = rayCam.ScreenPointToRay ( touch.position );
-                if ( Physics.Raycast ( ray, out hit, layMask ) ) {
+                if ( Physics.Raycast ( ray, out hit, float.PositiveInfinity, layMask ) ) {
                     switch ( touch.phase ) {
                         case TouchPhase.Began:
                             hit.transform.gameObject.SendMessage ( "OnMouseDown", SendMessageOptions.DontRequireReceiver );
@@ -2275,6 +2278,7 @@ public class GatorHunting_Controller : MonoBehaviour
                 GameObject delObj = pickupTimers [ i ].gameObject;
                 pickupTimers.Remove ( pickupTimers [ i ] );
                 Destroy ( delObj );
+                i--;
             }
         }
         if ( changed ) { // positioning if size then changes, sloppy, but whatever

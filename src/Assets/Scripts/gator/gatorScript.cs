@@ -525,6 +525,7 @@ public class gatorScript : MonoBehaviour {
             case gatorStates.aproachBoat:
                 roamTarget = myBoatObj.transform.position;
                 currSpd += (((twk_speed * 1.5f) - currSpd) * 4f * Time.deltaTime);
+                moveTo(false);
                 if ((outSideHome) || (!boatInHomeRadius)) {
                     changeGatorState(gatorStates.roam);
                 }
@@ -568,6 +569,7 @@ public class gatorScript : MonoBehaviour {
             case gatorStates.chargeBoat:
                 roamTarget = myBoatObj.transform.position;
                 currSpd += (((2.5f * twk_speed) - currSpd) * 6f * Time.deltaTime);
+                moveTo(false);
                 if (Random.value < Time.deltaTime * 10f) {
                     doFX(true, true, 0);
                 }
