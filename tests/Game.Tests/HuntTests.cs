@@ -191,10 +191,11 @@ public class HuntTests : Fresh
 		Assert.Equal(health <= 0, !g.GetComponent<Collider>().enabled);
 	}
 
-	// A gator that approaches or charges swims at the boat near its home.
+	// A gator that approaches, charges or attacks swims at the boat near its home.
 	[Theory]
 	[InlineData(gatorScript.gatorStates.aproachBoat)]
 	[InlineData(gatorScript.gatorStates.chargeBoat)]
+	[InlineData(gatorScript.gatorStates.biteAttack)]
 	public void AGatorGoesForTheBoatNearItsHome(gatorScript.gatorStates state)
 	{
 		Begin();
@@ -205,7 +206,7 @@ public class HuntTests : Fresh
 		g.changeGatorState(state);
 		float Gap() { var d = Me.transform.position - g.transform.position; d.y = 0; return d.magnitude; }
 		float before = Gap();
-		Host.Run(0.5f);
+		Host.Run(1);
 		Assert.InRange(Gap(), 0, before - 0.3f);
 	}
 

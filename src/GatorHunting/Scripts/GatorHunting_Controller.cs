@@ -1991,7 +1991,7 @@ public class GatorHunting_Controller : MonoBehaviour
 
                 RaycastHit hit = new RaycastHit ( );
                 Ray ray = rayCam.ScreenPointToRay ( touch.position );
-                if ( Physics.Raycast ( ray, out hit, float.PositiveInfinity, layMask ) ) {
+                if ( Physics.Raycast ( ray, out hit, Mathf.Infinity, layMask ) ) {
                     switch ( touch.phase ) {
                         case TouchPhase.Began:
                             hit.transform.gameObject.SendMessage ( "OnMouseDown", SendMessageOptions.DontRequireReceiver );

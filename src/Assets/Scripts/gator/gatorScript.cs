@@ -540,6 +540,7 @@ public class gatorScript : MonoBehaviour {
 
                 roamTarget = myBoatObj.transform.position;
                 currSpd += (((0.7f * twk_speed) - currSpd) * 4f * Time.deltaTime);
+                moveTo(false);
                 if ((outSideHome) || (!boatInHomeRadius)) {
                     changeGatorState(gatorStates.roam);
                 }
