@@ -6,6 +6,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = MathF.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
+		public const float Infinity = float.PositiveInfinity;
 		public static float Abs(float f) => MathF.Abs(f);
 		public static float Sin(float f) => MathF.Sin(f);
 		public static float Cos(float f) => MathF.Cos(f);

@@ -9,10 +9,12 @@ public class BoatsTests : GuiScene
 	GameObject yes, no, ok, buyNow, right, left;
 	GameObject[] upgrade;
 
-	// ConfigureBoats: the boat carousel with its five upgrade rows, popups and arrows, seen through the GUI camera.
-	void BoatsScene()
+	// ConfigureBoats: the boat carousel with its five upgrade rows, popups and arrows, seen through the GUI camera;
+	// a boat prefab named in missing is not there to load.
+	void BoatsScene(string missing = null)
 	{
 		Loading(); GuiCamera(); Swamp(); Add<RESOURCES>(Obj("RESOURCES"));
+		if (missing != null) Host.ResourceObjects.Remove("boats/" + missing);
 		var root = Obj("ConfigureBoats");
 		var popup = Obj("Boat_Popup", root, 100, 0); yes = Btn("Yes", popup, 0.3f, -0.3f, false); no = Btn("No", popup, -0.3f, -0.3f, false);
 		var poor = Obj("NotEnough", root, 100, 0); ok = Btn("Ok", poor, 0, -0.3f, false);
@@ -53,6 +55,17 @@ public class BoatsTests : GuiScene
 		Assert.False(boats.BuyNow_Background.active);
 		Quit();
 		Assert.Equal(2, PlayerInfo.CurrentBoatIndex);
+	}
+
+	[Fact]
+	public void ABoatWhosePrefabDoesNotLoadKeepsItsPlaceInTheCarousel()
+	{
+		BootGame();
+		BoatsScene("boat_mud");
+		for (int i = 0; i < 3; i++) { Tap(right); Host.Run(1.5f); }
+		Assert.Equal("AIRBOAT", boats.Boat_Name.text);
+		var shown = boats.boats.Single(b => Mathf.Abs(b.position.x + 78.3f) < 0.01f);
+		Assert.StartsWith("boat_airboat", shown.GetChild(0).name);
 	}
 
 	[Fact]

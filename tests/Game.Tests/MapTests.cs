@@ -9,17 +9,17 @@ public class MapTests : GuiScene
 
 	GameObject InfoButton(string name, GameObject parent, float x, float y)
 	{
-		var g = Obj(name, parent, x, y);
+		var g = Obj(name, parent, x, y); g.layer = 10;
 		Add<BoxCollider>(g, b => b.size = new Vector3(0.2f, 0.2f, 1));
 		Add<InfoButton_Off>(g, b => { b.Info_Popup = info; b.on = Add<MeshRenderer>(g); b.off = Add<MeshRenderer>(g); });
 		return g;
 	}
 
-	// A level icon on the map: the sprite, its label and a touch area that hands its touches to the selector.
+	// A level icon on the map: the sprite, its label and a touch area (on the GUI layer, 10) that hands its touches to the selector.
 	GameObject Level(string name, int icon, float x, float y)
 	{
 		var g = Obj("Level_" + name, null, x, y);
-		var hit = Obj("Touch", g); Add<BoxCollider>(hit, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<MouseClick>(hit);
+		var hit = Obj("Touch", g); hit.layer = 10; Add<BoxCollider>(hit, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<MouseClick>(hit);
 		Add<LevelSelector>(g, l => { l.level_name = name; l.level_icon = icon; l.themap = map; l.m_tk2dSprite = Add<tk2dSprite>(g, s => s.spriteId = icon); l.m_tk2dTextMesh = Text("Label", g, name); });
 		return g;
 	}
@@ -50,14 +50,14 @@ public class MapTests : GuiScene
 		info = map.Info_Popup = Add<InfoPopup>(ip);
 		payPopup = Obj("PlaySpecial", ip, 0, 0); payPoor = Obj("PlaySpecial_NotEnough", ip, 0, 0.5f);
 		enter = InfoButton("enter_button", ip, 0, -0.6f);
-		exit = Obj("exit_button", ip, 0.8f, 0.6f); Add<BoxCollider>(exit, b => b.size = new Vector3(0.2f, 0.2f, 1));
+		exit = Obj("exit_button", ip, 0.8f, 0.6f); exit.layer = 10; Add<BoxCollider>(exit, b => b.size = new Vector3(0.2f, 0.2f, 1));
 		Add<InfoButton_On>(exit, b => { b.Info_Popup = info; b.off = Obj("exit_off", ip, 0.8f, 0.6f); });
 		payYes = InfoButton("yes_pay", payPopup, 0.3f, -0.3f);
 		info.themap = map; info.info_title_text = Text("Title", ip); info.enter_button_text = Text("EnterText", enter);
 		info.info_body_text = Scroll("Body", ip); info.experiance_text = Scroll("Exp", ip); info.swamp_bucks_text = Scroll("Bucks", ip);
 		info.ProgressionWindow = Obj("Progression", null, 0, -0.9f).transform;
 		info.m_PlaySpecial_Play = payPopup.transform; info.m_PlaySpecial_NotEnough = payPoor.transform;
-		campIcon = Obj("CampIcon", null, 0, 0.5f); Add<BoxCollider>(campIcon, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<CampButton>(campIcon, c => c.themap = map);
+		campIcon = Obj("CampIcon", null, 0, 0.5f); campIcon.layer = 10; Add<BoxCollider>(campIcon, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<CampButton>(campIcon, c => c.themap = map);
 		for (int i = 0; i < levels.Length; i++) Level(levels[i].name, levels[i].icon, -1 + 0.5f * i, 0.2f);
 		Wake(); Host.Frames(6);
 	}
@@ -73,6 +73,32 @@ public class MapTests : GuiScene
 		Drag(300, 300, 100, 50);
 		Assert.Equal(-0.3125f, rig.transform.position.x, 4);
 		Assert.Equal(-0.15625f, rig.transform.position.y, 4);
+	}
+
+	[Fact]
+	public void AColliderOnAnotherLayerDoesNotTakeTheMapsTouches()
+	{
+		BootGame();
+		MapScene(("Hunt_Bayou", 2));
+		var scenery = Obj("Scenery", null, -1, 0.2f); Add<BoxCollider>(scenery, b => b.size = new Vector3(1, 1, 1)); Wake();
+		scenery.transform.position = new Vector3(-1, 0.2f, -1);    // map art in front of the level icon
+		TapLevel("Hunt_Bayou");
+		Assert.Equal(0, info.transform.position.x);
+	}
+
+	[Fact]
+	public void AButtonLetGoOffEveryColliderIsReleasedUnpressed()
+	{
+		BootGame();
+		MapScene(("Hunt_Bayou", 2));
+		TapLevel("Hunt_Bayou");
+		var p = At(enter); var look = enter.GetComponent<InfoButton_Off>();
+		Host.Touch(p.x, p.y, TouchPhase.Began); Host.Frame();
+		Assert.True(look.on.enabled);
+		Host.Touch(700, 200, TouchPhase.Moved); Host.Frame();
+		Host.Touch(700, 200, TouchPhase.Ended); Host.Frame();
+		Assert.True(!look.on.enabled && look.off.enabled);
+		Assert.DoesNotContain("Hunt_Bayou", Host.LoadedScenes);
 	}
 
 	[Fact]
@@ -95,11 +121,13 @@ public class MapTests : GuiScene
 		Assert.Equal("Hunt_Bayou", Application.loadedLevelName);
 	}
 
-	[Fact]
-	public void ALockedLevelShowsItsRequiredLevelAndUnlocksForCoins()
+	[Theory]
+	[InlineData(25)]
+	[InlineData(20)]
+	public void ALockedLevelShowsItsRequiredLevelAndUnlocksForCoins(int coins)
 	{
 		BootGame();
-		PlayerInfo.CajunCoins = 25;
+		PlayerInfo.CajunCoins = coins;
 		MapScene(("Race_Bayou", 1));
 		var race = Sel("Race_Bayou");
 		Assert.Equal((6, ""), (race.m_tk2dSprite.spriteId, race.m_tk2dTextMesh.text));
@@ -108,10 +136,10 @@ public class MapTests : GuiScene
 		Assert.Equal(500, info.transform.position.x);             // no info for a locked level
 		Tap(unlock); Tap(yes);
 		Assert.Equal((1, "Race_Bayou"), (race.m_tk2dSprite.spriteId, race.m_tk2dTextMesh.text));
-		Assert.Equal(5, PlayerInfo.CajunCoins);
+		Assert.Equal(coins - 20, PlayerInfo.CajunCoins);
 
 		Relaunch(); BootGame();
-		Assert.Equal(5, PlayerInfo.CajunCoins);
+		Assert.Equal(coins - 20, PlayerInfo.CajunCoins);
 		Assert.True(PlayerInfo.PlayerOwnedItems.ContainsKey("Race_Bayou"));
 	}
 
@@ -146,6 +174,7 @@ public class MapTests : GuiScene
 
 	[Theory]
 	[InlineData(15, 5, true)]
+	[InlineData(10, 0, true)]
 	[InlineData(5, 5, false)]
 	public void ASpecialLevelCostsTenCoinsToEnter(int coins, int left, bool played)
 	{

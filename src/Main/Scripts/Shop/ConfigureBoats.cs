@@ -85,37 +85,35 @@ public class ConfigureBoats : MonoBehaviour
 		{
 			StoreItem BOAT = PlayerInfo.StoreItems[0][i];
 			
-			// Does not have prefab, not valid
-			if (!BOAT.stats.ContainsKey("Prefab"))
-				continue;
+			// Does not have prefab, or it does not load: the boat keeps its place and blip, with no model
+			GameObject prefab = BOAT.stats.ContainsKey("Prefab") ? RESOURCES.LOAD("boats/"+ BOAT.stats["Prefab"]) as GameObject : null;
 			
-			GameObject prefab = RESOURCES.LOAD("boats/"+ BOAT.stats["Prefab"]) as GameObject;
+			GameObject boat = new GameObject ("Boat #" + boat_position.ToString());
+			boat.transform.position = new Vector3(3 * boat_position - boat_offset_value,0,0);
+			boat.transform.parent = transform;
+			boats.Add(boat.transform);
+			
 			if (prefab != null)
 			{
-				GameObject boat = new GameObject ("Boat #" + boat_position.ToString());
-				boat.transform.position = new Vector3(3 * boat_position - boat_offset_value,0,0);
-				boat.transform.parent = transform;
-				boats.Add(boat.transform);
-				
 				GameObject b = Instantiate (prefab) as GameObject;
 				b.transform.parent = boat.transform;
 				b.transform.localPosition = Vector3.zero;
 				b.transform.Rotate(new Vector3(0,270,0));
 				b.GetComponent<Boat_Controller>().fxOnly = true;
-				
-				GameObject indicator = Instantiate(boat_blip, new Vector3(0.1f * boat_position - 1,0,3.2f), Quaternion.identity) as GameObject;
-				indicator.name = "Blip #" + boat_position.ToString();
-				indicator.transform.parent = transform;
-			
-				if (indicator.GetComponent<tk2dSprite>() != null)
-					boat_blips.Add(indicator.GetComponent<tk2dSprite>());
-				else
-					Debug.Log("WTF NULL");
-				
-				indicator.active = false;
 			}
 			else
-				Debug.Log("No boat found for index: "+ boat_position.ToString() + " with name " + BOAT.stats["Prefab"]);
+				Debug.Log("No boat found for index: "+ boat_position.ToString() + " with name " + BOAT.Name);
+			
+			GameObject indicator = Instantiate(boat_blip, new Vector3(0.1f * boat_position - 1,0,3.2f), Quaternion.identity) as GameObject;
+			indicator.name = "Blip #" + boat_position.ToString();
+			indicator.transform.parent = transform;
+		
+			if (indicator.GetComponent<tk2dSprite>() != null)
+				boat_blips.Add(indicator.GetComponent<tk2dSprite>());
+			else
+				Debug.Log("WTF NULL");
+			
+			indicator.active = false;
 			
 			boat_position++;
 		}
@@ -542,7 +540,7 @@ public class ConfigureBoats : MonoBehaviour
 		
 		UPGRADE_WINDOW_OPEN = true;
 		
-		if (current_index < MaxStats[current_upgrade_index] && Current_Cost < PlayerInfo.SwampBucks) 
+		if (current_index < MaxStats[current_upgrade_index] && Current_Cost <= PlayerInfo.SwampBucks) 
 		{
 			Boat_Popup.position = new Vector3(0,0,0);
 			Boat_Popup_Text.Setup("Upgrade for $" + Current_Cost.ToString());
@@ -642,7 +640,7 @@ public class ConfigureBoats : MonoBehaviour
 					{
 						Current_Cost = Current_Costs[Current_Cost_Type][Stats[current_upgrade_index]];
 
-						if (Current_Cost < PlayerInfo.SwampBucks)
+						if (Current_Cost <= PlayerInfo.SwampBucks)
 							Boat_Popup_Text.Setup("Upgrade for $" + Current_Cost.ToString());
 						else
 							CloseUpgradeWindow();

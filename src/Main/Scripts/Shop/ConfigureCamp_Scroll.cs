@@ -21,11 +21,11 @@ public class ConfigureCamp_Scroll : MonoBehaviour
 		
 			// Length must be at least 3
 			if (name_split.Length < 3)
-				return;
+				continue;
 			
 			// First Index Must be equal to the prefix name we set as a start
 			if (name_split[0] != m_Prefix)
-				return;
+				continue;
 			
 			// If the owned items contains this item, delete this buynow button and mark it owned
 			if (PlayerInfo.PlayerOwnedItems.ContainsKey(name_split[2]))

@@ -53,12 +53,13 @@ public class TheMap : MonoBehaviour
 			
 			touch_position = t.position;
 			Ray r = GUI_Camera.ScreenPointToRay(t.position);
-			if( Physics.Raycast(r, out hit, 1<<10) )
+			if( Physics.Raycast(r, out hit, Mathf.Infinity, 1<<10) )
 			{
 				switch(t.phase)
 				{
 				case TouchPhase.Began:
 					hit_name = hit.transform.name;
+					hit_transform = hit.transform;
 					hit.transform.gameObject.SendMessage("OnMouseDown");
 					break;
 				case TouchPhase.Canceled:
@@ -98,7 +99,7 @@ public class TheMap : MonoBehaviour
 				case TouchPhase.Moved:
 					if(!string.IsNullOrEmpty(hit_name))
 					{
-						hit.transform.gameObject.SendMessage("OnMouseExit");
+						hit_transform.gameObject.SendMessage("OnMouseExit");
 						hit_name = string.Empty;
 					}
 					else
@@ -118,7 +119,7 @@ public class TheMap : MonoBehaviour
 		if(!POPUP)
 		{
 			
-			if(deltax != 0 && deltay != 0)
+			if(deltax != 0 || deltay != 0)
 			{
 				MOVED = true;
 				m_CharacterController.Move(new Vector3(deltax, deltay, 0));
@@ -141,6 +142,7 @@ public class TheMap : MonoBehaviour
 	}
 	
 	private string hit_name;
+	private Transform hit_transform;
 	private Vector3 touch_position;
 	public Camera GUI_Camera;
 	
@@ -184,7 +186,7 @@ public class TheMap : MonoBehaviour
 			}		
 			else if( button_name == "yes")
 			{
-				if( PlayerInfo.CajunCoins > 20)
+				if( PlayerInfo.CajunCoins >= 20)
 				{
 					if(PlayerInfo.PlayerOwnedItems.ContainsKey(selected_level_name))
 					{

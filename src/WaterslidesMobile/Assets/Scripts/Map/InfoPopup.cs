@@ -88,7 +88,7 @@ public class InfoPopup : MonoBehaviour
 			Debug.Log("Got yes pay");
 			m_PlaySpecial_Play.Translate(new Vector3(500f, 0, 0));
 			SPECIAL_POPUP = false;
-			if(PlayerInfo.CajunCoins > 10)
+			if(PlayerInfo.CajunCoins >= 10)
 			{
 				PlayerInfo.CajunCoins -= 10;
 				DATA.SET("CajunCoins", PlayerInfo.CajunCoins);
