@@ -72,7 +72,7 @@ public class TheMap : MonoBehaviour
 					{
 						if(hit.transform.name != hit_name)
 						{
-							hit.transform.gameObject.SendMessage("OnMouseExit");
+							hit_transform.gameObject.SendMessage("OnMouseExit");
 							hit_name = string.Empty;
 						}
 					}
