@@ -34,6 +34,7 @@ public class Metrics : MonoBehaviour {
 			string unsent_messages = Merge_Buffers();
 
 			Store_Local_Data("unsent_" + last_run_date, unsent_messages);
+			Store_Local_Data("unsent_out", string.Empty);
 
 			string dates_to_buffer = Retrieve_Local_Data("dates", string.Empty);
 			if (dates_to_buffer != string.Empty)
@@ -51,6 +52,7 @@ public class Metrics : MonoBehaviour {
 			dates_to_buffer_count += "0";
 			Store_Local_Data("dates_count", dates_to_buffer_count);
 		}
+		Store_Local_Data("last_run_date", current_run_time);
 
 		StartCoroutine( Clear_Old_Buffers() );
 
@@ -80,6 +82,7 @@ public class Metrics : MonoBehaviour {
 				}
 
 				int skip_messages = sent_messages_count;
+				sent_messages_count = 0;
 
 				foreach (string unsent_message in unsent_messages.Split('/'))
 				{
@@ -93,28 +96,28 @@ public class Metrics : MonoBehaviour {
 
 						if (UNABLE_TO_CONNECT)
 						{
-							break;
+							yield break;
 						}
 
 						sent_messages_count++;
 
 						dates_to_buffer_count[l] = sent_messages_count.ToString();
-						Store_Local_Data("dates_count", string.Join("/", dates_to_buffer_count));
+						Store_Local_Data("dates_count", string.Join("/", dates_to_buffer_count, l, dates_to_buffer_count.Length - l));
 					}
 				}
 			}
 
-			string[] temp_dates_to_buffer_count = new string[dates_to_buffer_count.Length - 1];
-			for (int i = 0; i < dates_to_buffer_count.Length - 1; i++)
+			string[] temp_dates_to_buffer_count = new string[dates_to_buffer_count.Length - 1 - l];
+			for (int i = 0; i < dates_to_buffer_count.Length - 1 - l; i++)
 			{
-				temp_dates_to_buffer_count[i] = dates_to_buffer_count[i + 1];
+				temp_dates_to_buffer_count[i] = dates_to_buffer_count[i + 1 + l];
 			}
 			Store_Local_Data("dates_count", string.Join("/", temp_dates_to_buffer_count));
 
-			string[] temp_dates_to_buffer = new string[dates_to_buffer.Length - 1];
-			for (int i = 0; i < dates_to_buffer.Length - 1; i++)
+			string[] temp_dates_to_buffer = new string[dates_to_buffer.Length - 1 - l];
+			for (int i = 0; i < dates_to_buffer.Length - 1 - l; i++)
 			{
-				temp_dates_to_buffer[i] = dates_to_buffer[i + 1];
+				temp_dates_to_buffer[i] = dates_to_buffer[i + 1 + l];
 			}
 			Store_Local_Data("dates", string.Join("/", temp_dates_to_buffer));
 
@@ -155,10 +158,12 @@ public class Metrics : MonoBehaviour {
 	private IEnumerator Clear_Buffers()
 	{
 		Connection_Attempts = 0;
+		UNABLE_TO_CONNECT = false;
 		string unsent_messages = Merge_Buffers();
 
 		int sent_messages_count = Retrieve_Local_Data("sent_messages_count", 0);
 		int skip_messages = sent_messages_count;
+		sent_messages_count = 0;
 
 		foreach (string unsent_message in unsent_messages.Split('/'))
 		{
@@ -180,9 +185,10 @@ public class Metrics : MonoBehaviour {
 			}
 		}
 
+		string sent_messages = string.Join("/", unsent_messages.Split('/'), 0, sent_messages_count);
 		sent_messages_count = 0;
 		Store_Local_Data("sent_messages_count", sent_messages_count);
-		Store_Local_Data("unsent_out", string.Empty);
+		Store_Local_Data("unsent_out", Retrieve_Local_Data("unsent_out", string.Empty).Substring(sent_messages.Length).TrimStart('/'));
 
 		FINISHED_WITH_BUFFER = true;
 
@@ -237,7 +243,7 @@ public class Metrics : MonoBehaviour {
 				UNABLE_TO_CONNECT = true;
 			}
 
-			if (!buffered)
+			if (!buffered || !UNABLE_TO_CONNECT)
 			{
 				Store_Unsent_Message(value + "|" + timestamp);
 			}
@@ -267,7 +273,7 @@ public class Metrics : MonoBehaviour {
 				}
 				else
 				{
-					messages = Retrieve_Local_Data("unsent_in", string.Empty);
+					messages = Retrieve_Local_Data("unsent_out", string.Empty);
 				}
 			}
 			else
