@@ -92,6 +92,7 @@ public class SocialNetworkListener : MonoBehaviour
 			
 			if( level_split.Length != 2 )
 			{
+				SENDING = false;
 				return;
 			}
 			else if( level_split[0] == "Hunt" )
@@ -114,7 +115,7 @@ public class SocialNetworkListener : MonoBehaviour
 				}
 				else
 				{
-					score_text += UTILITY.STRING_TO_INT(time_split[1]) + " seconds";
+					score_text += UTILITY.STRING_TO_INT(time_split[0]) + " seconds";
 				}					
 			}
 			

@@ -123,6 +123,7 @@ public class SocialTests : Fresh
 	[InlineData("Hunt_Atchafalaya", 4, 10, "", "I just got 5 place and earned 10 Swamp Bucks in Atchafalaya Hunt. ")]
 	[InlineData("Race_Bayou", 1, 0, "01:15:50", "I just got 2nd place in 1 minutes and 15 seconds in Bayou Race. ")]
 	[InlineData("Race_Cypress", 3, 0, "0:42", "I just got 4th place in 0 minutes and 42 seconds in Cypress Race. ")]
+	[InlineData("Race_Cypress", 0, 0, "42", "I just got 1st place in 42 seconds in Cypress Race. ")]
 	[InlineData("Hunt_Nowhere", 0, 5, "", "I just got 1st place and earned 5 Swamp Bucks. ")]
 	public void ThePostTellsPlaceProfitsOrTimeAndTheLevelName(string level, int place, int profits, string time, string text)
 	{
