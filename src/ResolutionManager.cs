@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 
 public class ResolutionManager : MonoBehaviour {
 
@@ -73,15 +72,15 @@ public class ResolutionManager : MonoBehaviour {
       }
       
       result += child.name + ":";
-      result += child.position.x.ToString(CultureInfo.InvariantCulture) + "," + child.position.y.ToString(CultureInfo.InvariantCulture) + "," + child.position.z.ToString(CultureInfo.InvariantCulture)+";";
+      result += UTILITY.VECTOR3_TO_STRING(child.position)+";";
       tk2dSprite sprite = child.gameObject.GetComponent<tk2dSprite>();
       if(sprite != null)
       {
-        result += sprite.scale.x.ToString(CultureInfo.InvariantCulture) + "," + sprite.scale.y.ToString(CultureInfo.InvariantCulture) + "," + sprite.scale.z.ToString(CultureInfo.InvariantCulture);
+        result += UTILITY.VECTOR3_TO_STRING(sprite.scale);
       }
       else
       {
-        result += child.localScale.x.ToString(CultureInfo.InvariantCulture) + "," + child.localScale.y.ToString(CultureInfo.InvariantCulture) + "," + child.localScale.z.ToString(CultureInfo.InvariantCulture)+";";
+        result += UTILITY.VECTOR3_TO_STRING(child.localScale)+";";
       }
       
       result += "|" + Save_Recursive(child);

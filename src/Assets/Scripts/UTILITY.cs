@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class UTILITY : object
 {
@@ -69,19 +70,19 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
+		worked = float.TryParse( params_array[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
+		worked = float.TryParse( params_array[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
 		}
 		float val3;
-		worked = float.TryParse( params_array[ 2 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val3 );
+		worked = float.TryParse( params_array[ 2 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val3 );
 		if( !worked )
 		{
 			val3 = 0.0f;
@@ -100,13 +101,13 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
+		worked = float.TryParse( params_array[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
+		worked = float.TryParse( params_array[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
@@ -125,25 +126,25 @@ public class UTILITY : object
 
 		bool worked;
 		float val;
-		worked = float.TryParse( params_array[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
+		worked = float.TryParse( params_array[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val );
 		if( !worked )
 		{
 			val = 0.0f;
 		}
 		float val2;
-		worked = float.TryParse( params_array[ 1 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val2 );
+		worked = float.TryParse( params_array[ 1 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val2 );
 		if( !worked )
 		{
 			val2 = 0.0f;
 		}
 		float val3;
-		worked = float.TryParse( params_array[ 2 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val3 );
+		worked = float.TryParse( params_array[ 2 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val3 );
 		if( !worked )
 		{
 			val3 = 0.0f;
 		}
 		float val4;
-		worked = float.TryParse( params_array[ 3 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val4 );
+		worked = float.TryParse( params_array[ 3 ], NumberStyles.Float, CultureInfo.InvariantCulture, out val4 );
 		if( !worked )
 		{
 			val4 = 0.0f;
@@ -159,7 +160,7 @@ public class UTILITY : object
 		float val = 0.0f;
 		for( int i = 0; i < params_array.Length; i++ )
 		{
-			bool worked = float.TryParse( params_array[ i ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
+			bool worked = float.TryParse( params_array[ i ], NumberStyles.Float, CultureInfo.InvariantCulture, out val );
 			if( !worked )
 			{
 				return new float[0];
@@ -200,11 +201,11 @@ public class UTILITY : object
 		}
 
 		int index = 0;
-		string ret_val = float_array[ index ].ToString( System.Globalization.CultureInfo.InvariantCulture );
+		string ret_val = float_array[ index ].ToString( CultureInfo.InvariantCulture );
 		while( index < float_array.Length - 1 )
 		{
 			++index;
-			ret_val += "," + float_array[ index ].ToString( System.Globalization.CultureInfo.InvariantCulture );
+			ret_val += "," + float_array[ index ].ToString( CultureInfo.InvariantCulture );
 		}
 		return ret_val;
 	}
@@ -245,7 +246,7 @@ public class UTILITY : object
 
 	public static string VECTOR3_TO_STRING( Vector3 vector3 )
 	{
-		return ( vector3.x.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "," + vector3.y.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "," + vector3.z.ToString( System.Globalization.CultureInfo.InvariantCulture ) );
+		return ( vector3.x.ToString( CultureInfo.InvariantCulture ) + "," + vector3.y.ToString( CultureInfo.InvariantCulture ) + "," + vector3.z.ToString( CultureInfo.InvariantCulture ) );
 	}
 
 	public static string WRAP_A_STRING( string text, int max_width )
