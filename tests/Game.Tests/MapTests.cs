@@ -9,17 +9,16 @@ public class MapTests : GuiScene
 
 	GameObject InfoButton(string name, GameObject parent, float x, float y)
 	{
-		var g = Obj(name, parent, x, y); g.layer = 10;
-		Add<BoxCollider>(g, b => b.size = new Vector3(0.2f, 0.2f, 1));
+		var g = Btn(name, parent, x, y, false);
 		Add<InfoButton_Off>(g, b => { b.Info_Popup = info; b.on = Add<MeshRenderer>(g); b.off = Add<MeshRenderer>(g); });
 		return g;
 	}
 
-	// A level icon on the map: the sprite, its label and a touch area (on the GUI layer, 10) that hands its touches to the selector.
+	// A level icon on the map: the sprite, its label and a touch area that hands its touches to the selector.
 	GameObject Level(string name, int icon, float x, float y)
 	{
 		var g = Obj("Level_" + name, null, x, y);
-		var hit = Obj("Touch", g); hit.layer = 10; Add<BoxCollider>(hit, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<MouseClick>(hit);
+		var hit = Btn("Touch", g, 0, 0, false); Add<MouseClick>(hit);
 		Add<LevelSelector>(g, l => { l.level_name = name; l.level_icon = icon; l.themap = map; l.m_tk2dSprite = Add<tk2dSprite>(g, s => s.spriteId = icon); l.m_tk2dTextMesh = Text("Label", g, name); });
 		return g;
 	}
@@ -50,14 +49,14 @@ public class MapTests : GuiScene
 		info = map.Info_Popup = Add<InfoPopup>(ip);
 		payPopup = Obj("PlaySpecial", ip, 0, 0); payPoor = Obj("PlaySpecial_NotEnough", ip, 0, 0.5f);
 		enter = InfoButton("enter_button", ip, 0, -0.6f);
-		exit = Obj("exit_button", ip, 0.8f, 0.6f); exit.layer = 10; Add<BoxCollider>(exit, b => b.size = new Vector3(0.2f, 0.2f, 1));
+		exit = Btn("exit_button", ip, 0.8f, 0.6f, false);
 		Add<InfoButton_On>(exit, b => { b.Info_Popup = info; b.off = Obj("exit_off", ip, 0.8f, 0.6f); });
 		payYes = InfoButton("yes_pay", payPopup, 0.3f, -0.3f);
 		info.themap = map; info.info_title_text = Text("Title", ip); info.enter_button_text = Text("EnterText", enter);
 		info.info_body_text = Scroll("Body", ip); info.experiance_text = Scroll("Exp", ip); info.swamp_bucks_text = Scroll("Bucks", ip);
 		info.ProgressionWindow = Obj("Progression", null, 0, -0.9f).transform;
 		info.m_PlaySpecial_Play = payPopup.transform; info.m_PlaySpecial_NotEnough = payPoor.transform;
-		campIcon = Obj("CampIcon", null, 0, 0.5f); campIcon.layer = 10; Add<BoxCollider>(campIcon, b => b.size = new Vector3(0.2f, 0.2f, 1)); Add<CampButton>(campIcon, c => c.themap = map);
+		campIcon = Btn("CampIcon", null, 0, 0.5f, false); Add<CampButton>(campIcon, c => c.themap = map);
 		for (int i = 0; i < levels.Length; i++) Level(levels[i].name, levels[i].icon, -1 + 0.5f * i, 0.2f);
 		Wake(); Host.Frames(6);
 	}

@@ -33,6 +33,7 @@ public abstract class GuiScene : Fresh
 		return gui = Add<Camera>(g, c => { c.orthographic = true; c.orthographicSize = 1; });
 	}
 	protected void Input() { Add<INPUT>(Obj("INPUT"), i => i.m_Camera = gui); }
+	// A button's touch area on the GUI layer (10), reporting its taps to its screen unless told.
 	protected GameObject Btn(string name, GameObject parent, float x, float y, bool report = true)
 	{
 		var g = Obj(name, parent, x, y);
