@@ -232,9 +232,7 @@ public class ConfigureCharacter : MonoBehaviour
 		float x_move = 0;
 		float rot_move = 0;
 
-		int touch_number = Input.touchCount;
-
-		if(touch_number == 0)
+		if(Input.touchCount == 0)
 		{
 
 		}
@@ -582,9 +580,9 @@ public class ConfigureCharacter : MonoBehaviour
 			bool tab_button = false;
 			int pressed_tab = 0;
 			
-			foreach(Button_Info temp in tab_info)
+			foreach(Button_Info tab in tab_info)
 			{
-				if(temp.name == button_name)
+				if(tab.name == button_name)
 				{
 					tab_button = true;
 					
@@ -612,16 +610,16 @@ public class ConfigureCharacter : MonoBehaviour
 						character.animation.Play(Current_Animation_Name);			
 					}
 					
-					temp.off.active = false;
-					temp.on.active = true;	
+					tab.off.active = false;
+					tab.on.active = true;	
 					
 					
-					foreach(Button_Info temp2 in tab_info)
+					foreach(Button_Info other_tab in tab_info)
 					{
-						if(temp2.name != button_name)
+						if(other_tab.name != button_name)
 						{
-							temp2.off.active = true;
-							temp2.on.active = false;							
+							other_tab.off.active = true;
+							other_tab.on.active = false;							
 						}
 					}
 						
@@ -820,7 +818,7 @@ public class ConfigureCharacter : MonoBehaviour
 		
 		if(PlayerInfo.StoreItems[3][Weapon_id].stats.ContainsKey("Prefab"))
 		{
-			gun_prefab = (string)PlayerInfo.StoreItems[3][Weapon_id].stats["Prefab"];
+			gun_prefab = PlayerInfo.StoreItems[3][Weapon_id].stats["Prefab"];
 		}
 		
 		if(string.IsNullOrEmpty(gun_prefab))
