@@ -90,13 +90,13 @@ public class Store_Carousel : MonoBehaviour {
     POPULATING = true;
     
 	  TabCover.active = (m_Store_Tab == 6);
-    bool tab_on = false;
-    int current_tab = 0;
-    foreach(Button_Info other_tabs in tab_info) {
-      tab_on = !(current_tab == m_Store_Tab);
-      other_tabs.off.active = tab_on;
-      other_tabs.on.active = !tab_on;
-      ++current_tab;
+    bool tab_off = false;
+    int tab_number = 0;
+    foreach(Button_Info tab in tab_info) {
+      tab_off = !(tab_number == m_Store_Tab);
+      tab.off.active = tab_off;
+      tab.on.active = !tab_off;
+      ++tab_number;
     }
 
     if(destroyme == null) {
@@ -169,8 +169,7 @@ public class Store_Carousel : MonoBehaviour {
               if(PlayerInfo.SwampBucks < storeitem.SwampBuck_Cost || PlayerInfo.CajunCoins < storeitem.CajunCoin_Cost) {
                 child.GetComponent<tk2dTextMesh>().color = new Color(1.0F, 0.125F, 0.125F, 1.0F);
               }
-              tk2dTextMesh textmesh = child.GetComponent<tk2dTextMesh>();
-              textmesh.text = (Mathf.Max(storeitem.SwampBuck_Cost, storeitem.CajunCoin_Cost)).ToString();
+              child.GetComponent<tk2dTextMesh>().text = (Mathf.Max(storeitem.SwampBuck_Cost, storeitem.CajunCoin_Cost)).ToString();
               child.GetComponent<tk2dTextMesh>().Commit();
             }
           }
