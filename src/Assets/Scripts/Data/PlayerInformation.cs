@@ -182,8 +182,8 @@ public class PlayerInformation : MonoBehaviour {
 		}
 		
 		
-		bool loop = false;
-		while(!loop)
+		bool done = false;
+		while(!done)
 		{
 			switch(current_version)
 			{
@@ -204,10 +204,10 @@ public class PlayerInformation : MonoBehaviour {
 					DATA.SET("PlayerOwnedItems",new_string);
 					break;
 				default:
-					loop = true;
+					done = true;
 					break;
 			}
-			if(!loop)
+			if(!done)
 				current_version += 1;
 		}
 		DATA.SET("current_version", current_version);
@@ -279,11 +279,10 @@ public class PlayerInformation : MonoBehaviour {
 	{
 		// load in letter kerning data
 		PlayerInfo.kerning_values = new Dictionary<int, int>();
-		string tmp = FontDataFile.text;
 		string[] tokens;
 		int _id = 0;
 		int _val = 0;
-		string[] strings = tmp.Split(new string[]{"char id="},System.StringSplitOptions.None);
+		string[] strings = FontDataFile.text.Split(new string[]{"char id="},System.StringSplitOptions.None);
 		foreach(string str in strings)
 		{
 			tokens = str.Split(new string[]{"width="},System.StringSplitOptions.None);
@@ -558,7 +557,7 @@ public class PlayerInformation : MonoBehaviour {
 		for(int j = start_index; j >= end_index; --j)
 		{
 			StoreItem item = PlayerInfo.StoreItems[5][j];
-			string[] temps2 = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
+			string[] info = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
 		
 			option = new CharacterOption(item.ToolID, 
 					UTILITY.STRING_TO_INT(item.icon.Split(new char[]{'-'})[0]),
@@ -566,8 +565,8 @@ public class PlayerInformation : MonoBehaviour {
 					"5",
 					_canadd.ToString(),
 					item.Desc,
-					temps2[0],
-					temps2[1]
+					info[0],
+					info[1]
 					);
 			
 			list.Add(option);
@@ -587,7 +586,7 @@ public class PlayerInformation : MonoBehaviour {
 		for(int j = start_index; j >= end_index; --j)
 		{
 			StoreItem item = PlayerInfo.StoreItems[5][j];
-			string[] temps2 = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
+			string[] info = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
 		
 			option = new CharacterOption(item.ToolID, 
 					UTILITY.STRING_TO_INT(item.icon.Split(new char[]{'-'})[0]),
@@ -595,8 +594,8 @@ public class PlayerInformation : MonoBehaviour {
 					"5",
 					_canadd.ToString(),
 					item.Desc,
-					temps2[0],
-					temps2[1]
+					info[0],
+					info[1]
 					);
 			
 			list.Add(option);
@@ -616,7 +615,7 @@ public class PlayerInformation : MonoBehaviour {
 		for(int j = start_index; j >= end_index; --j)
 		{
 			StoreItem item = PlayerInfo.StoreItems[5][j];
-			string[] temps2 = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
+			string[] info = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
 		
 			option = new CharacterOption(item.ToolID, 
 					UTILITY.STRING_TO_INT(item.icon.Split(new char[]{'-'})[0]),
@@ -624,8 +623,8 @@ public class PlayerInformation : MonoBehaviour {
 					"5",
 					_canadd.ToString(),
 					item.Desc,
-					temps2[0],
-					temps2[1]
+					info[0],
+					info[1]
 					);
 			
 			list.Add(option);
@@ -655,15 +654,15 @@ public class PlayerInformation : MonoBehaviour {
 			if(item.DisplayInStore==true)
 				_canadd +=1;
 				
-			string[] temps2 = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
+			string[] info = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
 			option = new CharacterOption(item.ToolID, 
 					UTILITY.STRING_TO_INT(item.icon.Split(new char[]{'-'})[0]),
 					item.ToolTip,
 					"2",
 					_canadd.ToString(),
 					item.Desc,
-					temps2[0],
-					temps2[1]
+					info[0],
+					info[1]
 					);
 			
 			list.Add(option);
@@ -691,15 +690,15 @@ public class PlayerInformation : MonoBehaviour {
 			if(item.DisplayInStore==true)
 				_canadd +=1;
 			
-			string[] temps2 = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
+			string[] info = UTILITY.GENERATEINFO(item).Split(new char[]{'|'});
 			option = new CharacterOption(item.ToolID, 
 					UTILITY.STRING_TO_INT(item.icon.Split(new char[]{'-'})[0]),
 					item.ToolTip,
 					"3",
 					_canadd.ToString(),
 					item.Desc,
-					temps2[0],
-					temps2[1]
+					info[0],
+					info[1]
 					);
 			
 			list.Add(option);
@@ -711,16 +710,12 @@ public class PlayerInformation : MonoBehaviour {
 	#region GenInfo
 	public string GenerateLeftInfo(StoreItem storeitem)
 	{
-		string a = string.Empty;
-		
-		return a;
+		return string.Empty;
 	}
 	
 	public string GenerateRightInfo(StoreItem storeitem)
 	{
-		string a = string.Empty;
-		
-		return a;
+		return string.Empty;
 	}
 	#endregion GenInfo
 	
