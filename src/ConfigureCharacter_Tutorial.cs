@@ -48,11 +48,11 @@ public class ConfigureCharacter_Tutorial : MonoBehaviour {
     CharacterOption[] category = PlayerInfo.CharacterOptions[3];
     category_container = new GameObject("3").transform;
     category_container.parent = transform;
-    bool tutorial_check = PlayerInfo.PlayerOwnedCharacters[0].Split('|')[2]!="male";
+    bool female_check = PlayerInfo.PlayerOwnedCharacters[0].Split('|')[2]!="male";
     bool male_check = PlayerInfo.PlayerOwnedCharacters[0].Split('|')[2]=="male";
     int index = 0;
     for(int i=0;i<category.Length;i++){
-      if((tutorial_check && i<6)) continue;
+      if((female_check && i<6)) continue;
       if((male_check && i>5)) break;
       option = (GameObject)Instantiate(Option_Prefab,new Vector3((count*0.3f)+ViewDistance,0.336f,0.0f),Quaternion.identity);
       option.name = "3-"+index.ToString()+"-"+ category[i].Option;
