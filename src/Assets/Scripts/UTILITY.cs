@@ -189,8 +189,7 @@ public class UTILITY : object
 
 	public static string[] STRING_TO_STRING_ARRAY( string str )
 	{
-		string[] params_array = str.Split( new char[ 1 ] { ':' } );
-		return params_array;
+		return str.Split( new char[ 1 ] { ':' } );
 	}
 
 	public static string FLOAT_ARRAY_TO_STRING( float[] float_array )
