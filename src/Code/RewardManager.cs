@@ -97,15 +97,15 @@ public class RewardManager : MonoBehaviour
 		}
 		
 		var index = UnityEngine.Random.Range(0, items.Count);
-		var aher = items[index].Split("/"[0]);
+		var name_and_id = items[index].Split("/"[0]);
 		
-		if( aher.Length != 2 )
+		if( name_and_id.Length != 2 )
 		{
 			Debug.Log("Wrong reward length at index " + store_index);
 		}
 		else
 		{
-			AddToQueue( aher[0], aher[1] );
+			AddToQueue( name_and_id[0], name_and_id[1] );
 		}
 	}
 	
