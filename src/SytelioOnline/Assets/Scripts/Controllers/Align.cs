@@ -23,20 +23,20 @@ public class Align : MonoBehaviour {
 			}
 		}
 			
-		float y_pos = (float)Screen.height / 2.0f;
+		float y_pos = Screen.height / 2.0f;
 		if (Vertical == AlignVertical.None)
 		{
-			y_pos = (float)Screen.height + VerticalOffset;
+			y_pos = Screen.height + VerticalOffset;
 		}
 		else if(Vertical == AlignVertical.Bottom)
 		{
 			y_pos = VerticalOffset;
 		}
 		
-		float x_pos = (float)Screen.width / 2.0f;
+		float x_pos = Screen.width / 2.0f;
 		if(Horizontal == AlignHorizontal.Right)
 		{
-			x_pos = (float)Screen.width + HorizontalOffset;
+			x_pos = Screen.width + HorizontalOffset;
 		}
 		else if (Horizontal == AlignHorizontal.None)
 		{
