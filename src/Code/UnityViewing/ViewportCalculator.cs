@@ -12,7 +12,7 @@ public class ViewportCalculator : MonoBehaviour
         float xval = 0;
         float wval = 0;
         
-        float screen_ratio = (float)Screen.width / (float)Screen.height;
+        float screen_ratio = (float)Screen.width / Screen.height;
         
         foreach( ViewportValues vp in values )
         {
