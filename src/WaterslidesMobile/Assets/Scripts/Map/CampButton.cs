@@ -10,7 +10,7 @@ public class CampButton : MonoBehaviour
 	{
 		yield return null;
 		if( PlayerInfo.m == null ) yield break;
-		themap = GameObject.Find("TheMap").GetComponent<TheMap>() as TheMap;
+		themap = GameObject.Find("TheMap").GetComponent<TheMap>();
 	}
 	
 	public void OnMouseDown()

@@ -30,7 +30,7 @@ public class LevelSelector : MonoBehaviour
 			level_icon = 0;
 		}
 		
-		themap = GameObject.Find("TheMap").GetComponent<TheMap>() as TheMap;
+		themap = GameObject.Find("TheMap").GetComponent<TheMap>();
 		if( m_tk2dSprite == null) Debug.Log("Sprite was null!");
 		else if( PlayerInfo.LevelRequirements != null && PlayerInfo.PlayerOwnedItems.ContainsKey(level_name) == false)
 		{
