@@ -37,13 +37,13 @@ public class Results_2xPopup : MonoBehaviour {
         //seperate gator profits
         string new_text = PlayerInfo.GatorProfits == 0 ? "0" : string.Empty;
         int new_value = PlayerInfo.GatorProfits*2;
-        int tmp_value;
+        int digit;
         int count = 1;
         while(new_value > 0){
           if(new_value > 9){
-            tmp_value = new_value - (new_value/10)*10;
-            new_text = tmp_value.ToString() + new_text;
-            new_value-=tmp_value;
+            digit = new_value - (new_value/10)*10;
+            new_text = digit.ToString() + new_text;
+            new_value-=digit;
             new_value/=10;
             if(count == 3){
               if(new_value > 0) new_text = ","+new_text;
