@@ -19,8 +19,8 @@ public class ItemInfoPopup : MonoBehaviour {
 		item_name.Setup(m_StoreItem.Name);
 		item_tooltip.Setup(m_StoreItem.Desc);
 		
-		string[] temps = UTILITY.GENERATEINFO(m_StoreItem).Split(new char[]{'|'});
-		item_stats.Setup(temps[0], temps[1]);
+		string[] info = UTILITY.GENERATEINFO(m_StoreItem).Split(new char[]{'|'});
+		item_stats.Setup(info[0], info[1]);
 	}
 	
 	public void Close()
