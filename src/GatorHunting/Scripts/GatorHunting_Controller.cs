@@ -389,7 +389,7 @@ public class GatorHunting_Controller : MonoBehaviour
         for ( int i=0; i<6; i++ )
         {
             if ( i < equippedArr.Length ) {
-                int store = ( int )PlayerInfo.StoreItems [ 2 ].Count - 1 - equippedArr [ i ];
+                int store = PlayerInfo.StoreItems [ 2 ].Count - 1 - equippedArr [ i ];
                 if ( store >= PlayerInfo.StoreItems [ 2 ].Count || store < 0 ) {
                     emptyItems += i + " ";
                     continue;
@@ -1244,7 +1244,7 @@ public class GatorHunting_Controller : MonoBehaviour
                         }
                         
                         if ( UnityEngine.Random.value >= failure ) {
-                            for ( gatorTypes e = gatorTypes.small; e < gatorTypes.lastGatorType; e+= (int)1 ) {
+                            for ( gatorTypes e = gatorTypes.small; e < gatorTypes.lastGatorType; e+= 1 ) {
                                 int sub = UnityEngine.Random.Range ( 0, 100 );
                                 if ( sub <= getGatorCatchPercent ( traps [ i ].baitType, e, i, baitSlot ) ) {
                                     gatorTmp = prefabGators [ ( ( int )e-1 ) ];
@@ -2254,7 +2254,7 @@ public class GatorHunting_Controller : MonoBehaviour
     
      private void positionPickupTimer ( PickupTimerScript pts, int i )
     {
-        float ar = ( float )Screen.width / ( float )Screen.height;
+        float ar = ( float )Screen.width / Screen.height;
         float dist = 0.2f;
         float dir = -1.14f * ar / 1.33334f; // 800x600 res issues
 
@@ -2295,14 +2295,14 @@ public class GatorHunting_Controller : MonoBehaviour
         int sprID = 31 + ( ( int )pickupID - 3 );//2.4 spriteID index start at 31
         switch ( pickupID ) {
             case pickupTypes.cash:
-                PlayerInfo.GatorProfits += ( int )pickupCash;
+                PlayerInfo.GatorProfits += pickupCash;
                 break;
             case pickupTypes.xp:
-                PlayerInfo.SwamperExperience += ( int )pickupXP;
+                PlayerInfo.SwamperExperience += pickupXP;
                 ShowSlideUpText ( "" + pickupXP + " XP" );
                 break;
             case pickupTypes.bigshot:
-                timerBigShot = (float)tweakBigShotTime;
+                timerBigShot = tweakBigShotTime;
                 ShowSlideUpText ( "BIG SHOT!" );
                 showPickupTimer ( sprID, tweakBigShotTime );
                 break;
