@@ -1412,7 +1412,7 @@ public class GatorHunting_Controller : MonoBehaviour
                     }
                     break;
             }
-            if ( currHuntTime <= 0 && ( int )state <= 4 ) {
+            if ( currHuntTime <= 0 && state <= trapStatesEnum.icon_red ) {
                 //ignore these sprites, so time doesnt show them with count, should get set hidden though
                     tk2dSprite sp2 = traps[i].spriteMain.GetComponent<tk2dSprite>();
                     sp2.spriteId = sprIDred;
@@ -2292,7 +2292,7 @@ public class GatorHunting_Controller : MonoBehaviour
     
     public void playerGotPickup ( pickupTypes pickupID )
     {
-        int sprID = 31 + ( ( int )pickupID - 3 );//2.4 spriteID index start at 31
+        int sprID = 31 + ( ( int )pickupID - ( int )pickupTypes.bigshot );//2.4 spriteID index start at 31
         switch ( pickupID ) {
             case pickupTypes.cash:
                 PlayerInfo.GatorProfits += pickupCash;
