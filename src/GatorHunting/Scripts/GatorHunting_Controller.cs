@@ -531,10 +531,10 @@ public class GatorHunting_Controller : MonoBehaviour
 					float ang = -45 * Mathf.Deg2Rad;
 
                     Vector3 vect = Vector3.zero;
-                    float cs = Mathf.Sin(ang);
-                    float sn = Mathf.Cos(ang);
-                    vect.x = offset.x * cs + offset.z * sn;
-                    vect.z = offset.x * sn + offset.z * -cs;
+                    float sn = Mathf.Sin(ang);
+                    float cs = Mathf.Cos(ang);
+                    vect.x = offset.x * sn + offset.z * cs;
+                    vect.z = offset.x * cs + offset.z * -sn;
                     
                     Vector3 pos = Vector3.zero;
                     pos += GUI_Camera.transform.forward * distFrontOfCam;
@@ -1233,7 +1233,7 @@ public class GatorHunting_Controller : MonoBehaviour
                      {
                         int baitSlot = traps[i].baitSlot;
                 
-                        GameObject gatorTmp=prefabGators[0]; 
+                        GameObject gatorPrefab=prefabGators[0]; 
                         bool got=false;
                         float failure=0.25f;
                         if ( PlayerInfo.baitSlots [ baitSlot ].failChance > 0 ) {
@@ -1247,14 +1247,14 @@ public class GatorHunting_Controller : MonoBehaviour
                             for ( gatorTypes e = gatorTypes.small; e < gatorTypes.lastGatorType; e+= 1 ) {
                                 int sub = UnityEngine.Random.Range ( 0, 100 );
                                 if ( sub <= getGatorCatchPercent ( traps [ i ].baitType, e, i, baitSlot ) ) {
-                                    gatorTmp = prefabGators [ ( ( int )e-1 ) ];
+                                    gatorPrefab = prefabGators [ ( ( int )e-1 ) ];
                                     traps [ i ].gatorType = e;
                                     got = true;
                                     e=gatorTypes.lastGatorType;//break;
                                 }
                             }
                             if ( got == false ) {
-                                gatorTmp = prefabGators [ 0 ];  //basic gator
+                                gatorPrefab = prefabGators [ 0 ];  //basic gator
                                     traps [ i ].gatorType = gatorTypes.normal;
                                 got= true;
                             }
@@ -1265,7 +1265,7 @@ public class GatorHunting_Controller : MonoBehaviour
 							if ( prefabTextTrapSprung != null && state == trapStatesEnum.myTrap ) {
 								ShowSlideUpText("TRAP SPRUNG!"); 
 							}
-                            spawnGator(i,gatorTmp);
+                            spawnGator(i,gatorPrefab);
                             traps[i].timer=tweakGatorEscapeTime;
                     
                             if ( state == trapStatesEnum.myTrap ) {
@@ -1360,8 +1360,8 @@ public class GatorHunting_Controller : MonoBehaviour
                                 string tmp = "$" + gatorScrip.twk_stat_dollars;
                                 ShowFloatUp ( tmp, gatorScrip.transform.position );
                                 
-                                string lbsStr = GetFeetInches ( gatorScrip.twk_stat_length );
-                                ShowSlideUpText  ( "" + gatorScrip.twk_stat_weight + " LBS.  " + lbsStr );
+                                string lengthStr = GetFeetInches ( gatorScrip.twk_stat_length );
+                                ShowSlideUpText  ( "" + gatorScrip.twk_stat_weight + " LBS.  " + lengthStr );
                                 
                             } else {
                                 Debug.Log ( "award for AI:"  + traps [ i ].ownerID + " = " + gatorScrip.twk_stat_dollars );
@@ -1427,20 +1427,20 @@ public class GatorHunting_Controller : MonoBehaviour
     public void ShowSlideUpText(string txt)
     {
         float s = nextTextTime;
-        float al;
-        float de = 0;
+        float showTime;
+        float delay = 0;
         if ( s < Time.realtimeSinceStartup - 2.5f ) {
-            al = Time.realtimeSinceStartup;
-            de = 0;
+            showTime = Time.realtimeSinceStartup;
+            delay = 0;
         } else {
-            al = s + 2.5f;
-            de = al - Time.realtimeSinceStartup;
+            showTime = s + 2.5f;
+            delay = showTime - Time.realtimeSinceStartup;
         }
         
-        nextTextTime = al;
+        nextTextTime = showTime;
         
         GameObject obj = ( GameObject )Instantiate ( prefabTextTrapSprung );
-        obj.GetComponent<slideOffScreen> ().delaySpawn = de;
+        obj.GetComponent<slideOffScreen> ().delaySpawn = delay;
 		tk2dTextMesh tex = obj.GetComponent<tk2dTextMesh>();
 		tex.text = txt;
     	tex.Commit();
