@@ -343,8 +343,7 @@ public class GatorHunting_Controller : MonoBehaviour
         }
         
         if ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects.ContainsKey ( "Attract" ) ) {
-            int attractBonus = UTILITY.STRING_TO_INT(PlayerInfo.StoreItems[2][bait].effects["Attract"]["Chance"]);
-            return attractBonus;
+            return UTILITY.STRING_TO_INT(PlayerInfo.StoreItems[2][bait].effects["Attract"]["Chance"]);
         }
 
         return 0;
@@ -831,9 +830,7 @@ public class GatorHunting_Controller : MonoBehaviour
         float remainder = 12.0f * (feetValue - feet);
         int inches = (int)(remainder);
         
-        string str = feet.ToString() + "FT. " + inches.ToString() + "IN.";
-        
-        return str;
+        return feet.ToString() + "FT. " + inches.ToString() + "IN.";
     }
     
     private bool getAllFinished()
@@ -1357,8 +1354,7 @@ public class GatorHunting_Controller : MonoBehaviour
                                 
                                 
                                 PlaySound ( sound_kaChing, Camera.mainCamera.transform.position, 1, 0.6f, false, null, 1 );
-                                string tmp = "$" + gatorScrip.twk_stat_dollars;
-                                ShowFloatUp ( tmp, gatorScrip.transform.position );
+                                ShowFloatUp ( "$" + gatorScrip.twk_stat_dollars, gatorScrip.transform.position );
                                 
                                 string lengthStr = GetFeetInches ( gatorScrip.twk_stat_length );
                                 ShowSlideUpText  ( "" + gatorScrip.twk_stat_weight + " LBS.  " + lengthStr );
