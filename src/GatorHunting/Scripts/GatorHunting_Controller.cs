@@ -343,8 +343,7 @@ public class GatorHunting_Controller : MonoBehaviour
         }
         
         if ( PlayerInfo.StoreItems [ 2 ] [ bait ].effects.ContainsKey ( "Attract" ) ) {
-            int attractBonus = UTILITY.STRING_TO_INT(PlayerInfo.StoreItems[2][bait].effects["Attract"]["Chance"]);
-            return attractBonus;
+            return UTILITY.STRING_TO_INT(PlayerInfo.StoreItems[2][bait].effects["Attract"]["Chance"]);
         }
 
         return 0;
@@ -389,7 +388,7 @@ public class GatorHunting_Controller : MonoBehaviour
         for ( int i=0; i<6; i++ )
         {
             if ( i < equippedArr.Length ) {
-                int store = ( int )PlayerInfo.StoreItems [ 2 ].Count - 1 - equippedArr [ i ];
+                int store = PlayerInfo.StoreItems [ 2 ].Count - 1 - equippedArr [ i ];
                 if ( store >= PlayerInfo.StoreItems [ 2 ].Count || store < 0 ) {
                     emptyItems += i + " ";
                     continue;
@@ -531,10 +530,10 @@ public class GatorHunting_Controller : MonoBehaviour
 					float ang = -45 * Mathf.Deg2Rad;
 
                     Vector3 vect = Vector3.zero;
-                    float cs = Mathf.Sin(ang);
-                    float sn = Mathf.Cos(ang);
-                    vect.x = offset.x * cs + offset.z * sn;
-                    vect.z = offset.x * sn + offset.z * -cs;
+                    float sn = Mathf.Sin(ang);
+                    float cs = Mathf.Cos(ang);
+                    vect.x = offset.x * sn + offset.z * cs;
+                    vect.z = offset.x * cs + offset.z * -sn;
                     
                     Vector3 pos = Vector3.zero;
                     pos += GUI_Camera.transform.forward * distFrontOfCam;
@@ -831,9 +830,7 @@ public class GatorHunting_Controller : MonoBehaviour
         float remainder = 12.0f * (feetValue - feet);
         int inches = (int)(remainder);
         
-        string str = feet.ToString() + "FT. " + inches.ToString() + "IN.";
-        
-        return str;
+        return feet.ToString() + "FT. " + inches.ToString() + "IN.";
     }
     
     private bool getAllFinished()
@@ -1233,7 +1230,7 @@ public class GatorHunting_Controller : MonoBehaviour
                      {
                         int baitSlot = traps[i].baitSlot;
                 
-                        GameObject gatorTmp=prefabGators[0]; 
+                        GameObject gatorPrefab=prefabGators[0]; 
                         bool got=false;
                         float failure=0.25f;
                         if ( PlayerInfo.baitSlots [ baitSlot ].failChance > 0 ) {
@@ -1244,17 +1241,17 @@ public class GatorHunting_Controller : MonoBehaviour
                         }
                         
                         if ( UnityEngine.Random.value >= failure ) {
-                            for ( gatorTypes e = gatorTypes.small; e < gatorTypes.lastGatorType; e+= (int)1 ) {
+                            for ( gatorTypes e = gatorTypes.small; e < gatorTypes.lastGatorType; e+= 1 ) {
                                 int sub = UnityEngine.Random.Range ( 0, 100 );
                                 if ( sub <= getGatorCatchPercent ( traps [ i ].baitType, e, i, baitSlot ) ) {
-                                    gatorTmp = prefabGators [ ( ( int )e-1 ) ];
+                                    gatorPrefab = prefabGators [ ( ( int )e-1 ) ];
                                     traps [ i ].gatorType = e;
                                     got = true;
                                     e=gatorTypes.lastGatorType;//break;
                                 }
                             }
                             if ( got == false ) {
-                                gatorTmp = prefabGators [ 0 ];  //basic gator
+                                gatorPrefab = prefabGators [ 0 ];  //basic gator
                                     traps [ i ].gatorType = gatorTypes.normal;
                                 got= true;
                             }
@@ -1265,7 +1262,7 @@ public class GatorHunting_Controller : MonoBehaviour
 							if ( prefabTextTrapSprung != null && state == trapStatesEnum.myTrap ) {
 								ShowSlideUpText("TRAP SPRUNG!"); 
 							}
-                            spawnGator(i,gatorTmp);
+                            spawnGator(i,gatorPrefab);
                             traps[i].timer=tweakGatorEscapeTime;
                     
                             if ( state == trapStatesEnum.myTrap ) {
@@ -1357,11 +1354,10 @@ public class GatorHunting_Controller : MonoBehaviour
                                 
                                 
                                 PlaySound ( sound_kaChing, Camera.mainCamera.transform.position, 1, 0.6f, false, null, 1 );
-                                string tmp = "$" + gatorScrip.twk_stat_dollars;
-                                ShowFloatUp ( tmp, gatorScrip.transform.position );
+                                ShowFloatUp ( "$" + gatorScrip.twk_stat_dollars, gatorScrip.transform.position );
                                 
-                                string lbsStr = GetFeetInches ( gatorScrip.twk_stat_length );
-                                ShowSlideUpText  ( "" + gatorScrip.twk_stat_weight + " LBS.  " + lbsStr );
+                                string lengthStr = GetFeetInches ( gatorScrip.twk_stat_length );
+                                ShowSlideUpText  ( "" + gatorScrip.twk_stat_weight + " LBS.  " + lengthStr );
                                 
                             } else {
                                 Debug.Log ( "award for AI:"  + traps [ i ].ownerID + " = " + gatorScrip.twk_stat_dollars );
@@ -1412,7 +1408,7 @@ public class GatorHunting_Controller : MonoBehaviour
                     }
                     break;
             }
-            if ( currHuntTime <= 0 && ( int )state <= 4 ) {
+            if ( currHuntTime <= 0 && state <= trapStatesEnum.icon_red ) {
                 //ignore these sprites, so time doesnt show them with count, should get set hidden though
                     tk2dSprite sp2 = traps[i].spriteMain.GetComponent<tk2dSprite>();
                     sp2.spriteId = sprIDred;
@@ -1427,20 +1423,20 @@ public class GatorHunting_Controller : MonoBehaviour
     public void ShowSlideUpText(string txt)
     {
         float s = nextTextTime;
-        float al;
-        float de = 0;
+        float showTime;
+        float delay = 0;
         if ( s < Time.realtimeSinceStartup - 2.5f ) {
-            al = Time.realtimeSinceStartup;
-            de = 0;
+            showTime = Time.realtimeSinceStartup;
+            delay = 0;
         } else {
-            al = s + 2.5f;
-            de = al - Time.realtimeSinceStartup;
+            showTime = s + 2.5f;
+            delay = showTime - Time.realtimeSinceStartup;
         }
         
-        nextTextTime = al;
+        nextTextTime = showTime;
         
         GameObject obj = ( GameObject )Instantiate ( prefabTextTrapSprung );
-        obj.GetComponent<slideOffScreen> ().delaySpawn = de;
+        obj.GetComponent<slideOffScreen> ().delaySpawn = delay;
 		tk2dTextMesh tex = obj.GetComponent<tk2dTextMesh>();
 		tex.text = txt;
     	tex.Commit();
@@ -2254,7 +2250,7 @@ public class GatorHunting_Controller : MonoBehaviour
     
      private void positionPickupTimer ( PickupTimerScript pts, int i )
     {
-        float ar = ( float )Screen.width / ( float )Screen.height;
+        float ar = ( float )Screen.width / Screen.height;
         float dist = 0.2f;
         float dir = -1.14f * ar / 1.33334f; // 800x600 res issues
 
@@ -2292,17 +2288,17 @@ public class GatorHunting_Controller : MonoBehaviour
     
     public void playerGotPickup ( pickupTypes pickupID )
     {
-        int sprID = 31 + ( ( int )pickupID - 3 );//2.4 spriteID index start at 31
+        int sprID = 31 + ( ( int )pickupID - ( int )pickupTypes.bigshot );//2.4 spriteID index start at 31
         switch ( pickupID ) {
             case pickupTypes.cash:
-                PlayerInfo.GatorProfits += ( int )pickupCash;
+                PlayerInfo.GatorProfits += pickupCash;
                 break;
             case pickupTypes.xp:
-                PlayerInfo.SwamperExperience += ( int )pickupXP;
+                PlayerInfo.SwamperExperience += pickupXP;
                 ShowSlideUpText ( "" + pickupXP + " XP" );
                 break;
             case pickupTypes.bigshot:
-                timerBigShot = (float)tweakBigShotTime;
+                timerBigShot = tweakBigShotTime;
                 ShowSlideUpText ( "BIG SHOT!" );
                 showPickupTimer ( sprID, tweakBigShotTime );
                 break;
