@@ -301,7 +301,7 @@ public class Boat_Controller : MonoBehaviour
 			return;
 		}
 		
-		huntController = tmpGO.GetComponent<GatorHunting_Controller>() as GatorHunting_Controller;
+		huntController = tmpGO.GetComponent<GatorHunting_Controller>();
 		
 		if( huntController == null )
 		{
@@ -499,8 +499,8 @@ public class Boat_Controller : MonoBehaviour
 			
 			if (velMag < jumpLimit)
 			{
-				Transform tmp = (col.collider.gameObject).transform;
-				Vector3 jumpVec = ((-tmp.forward * 0.7f) + (tmp.up * 0.2f));
+				Transform ramp = (col.collider.gameObject).transform;
+				Vector3 jumpVec = ((-ramp.forward * 0.7f) + (ramp.up * 0.2f));
 				float jumpVal = Time.deltaTime * 1000.0f;
 				rigidbody.AddForce (jumpVec * jumpVal);
 				bigJump = true;
@@ -1889,7 +1889,7 @@ public class Boat_Controller : MonoBehaviour
 			
 			if (gun != null)
 			{
-				gunScript g = gun.GetComponent<gunScript>() as gunScript;
+				gunScript g = gun.GetComponent<gunScript>();
 				g.onFire();
 				pos = g.getMuzzlePos();		
 			}			
