@@ -165,13 +165,13 @@ public class gatorScript : MonoBehaviour {
 
 
     void Start () {
-        GameObject obj = GameObject.Find("gatorHuntManager");
-        if (obj == null) {
+        GameObject huntManager = GameObject.Find("gatorHuntManager");
+        if (huntManager == null) {
             Debug.LogError("missing HuntManager !!! deleting Gator");
             Destroy(this.gameObject);
             return;
         }
-        huntController = obj.GetComponent<GatorHunting_Controller>();
+        huntController = huntManager.GetComponent<GatorHunting_Controller>();
         if (huntController == null) {
             Debug.LogError("missing huntController from HuntManager object !!!");
             Destroy(this.gameObject);
@@ -831,7 +831,7 @@ public class gatorScript : MonoBehaviour {
             case gatorStates.died:
                 nextAnim = "idle1";
                 useAnimTime = false;
-                stateTime = 1E+06f;
+                stateTime = 1000000f;
                 break;
 
             case gatorStates.gotShot:
