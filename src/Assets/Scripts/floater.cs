@@ -106,9 +106,9 @@ public class floater : MonoBehaviour
 					//push away from player
 					Vector3 des_move = plyBoatScr.boatMove * boatDragScumRate;
 					move += ( des_move - move ) * Time.deltaTime;
-					float ratio = to_plyr.magnitude;
+					float dist = to_plyr.magnitude;
 					float speed_mod = 1.0f + ( 0.5f * plyBoatScr.rigidbody.velocity.magnitude );
-					move += ( speed_mod * to_plyr.normalized * ( 1.5f - ratio ) * Time.deltaTime );//anim * 1.5 (dist from boat from max point)
+					move += ( speed_mod * to_plyr.normalized * ( 1.5f - dist ) * Time.deltaTime );//anim * 1.5 (dist from boat from max point)
 					myRotate += ( ( ( baseRotate * 4.0f ) - myRotate ) * Time.deltaTime * 2.0f );
 					atHome = false;
 				}
