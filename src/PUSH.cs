@@ -135,8 +135,7 @@ public static class PUSH
 	
 	public static int Get_Current_Time()
 	{
-		int result = (int)((DateTime.Now) - ReferenceTime).TotalSeconds;
-		return result;
+		return (int)((DateTime.Now) - ReferenceTime).TotalSeconds;
 	}
 
 	public static void SetLastToySentTime()
@@ -170,8 +169,7 @@ public static class PUSH
 			
 			string[] data = pair.Split(',');
 			int fireTime = 0;
-			bool success = int.TryParse(data[2], out fireTime);
-			if (!success)
+			if (!int.TryParse(data[2], out fireTime))
 			{
 				continue;
 			}
