@@ -75,8 +75,7 @@ public class Metrics : MonoBehaviour {
 			if (unsent_messages != string.Empty)
 			{
 				int sent_messages_count = 0;
-				bool success = int.TryParse(dates_to_buffer_count[l], out sent_messages_count);
-				if ( !success )
+				if ( !int.TryParse(dates_to_buffer_count[l], out sent_messages_count) )
 				{
 					sent_messages_count = 0;
 				}
