@@ -32,7 +32,7 @@ public class RESOURCES : MonoBehaviour
 		ASSETBUNDLE_TEMP = new Dictionary<string, AssetBundle>();
 		UnloadUnusedAssets = new List<string>();
 		int seconds = 90*60*10;
-		InvokeRepeating("GarbageCollect", (float)seconds, (float)seconds);
+		InvokeRepeating("GarbageCollect", seconds, seconds);
 	}
 	
 	public void GarbageCollect()

@@ -14,7 +14,7 @@ public class ResolutionManager : MonoBehaviour {
   {
     float[] ratios = new float[6]{1.5f,1.67f,1.78f,1.71f,1.6f,1.33f};
     float load_ratio = 1.5f;
-    float current_ratio = (float)Screen.width/(float)Screen.height;
+    float current_ratio = (float)Screen.width/Screen.height;
     float best_difference = 5;
     foreach(float ratio in ratios)
     {
