@@ -48,8 +48,7 @@ public class Leaderboards : MonoBehaviour {
 	}
 	
 	public void Update () {
-		int touchCount = Input.touchCount;
-		if (touchCount == 0){
+		if (Input.touchCount == 0){
 			return;
 		}
 		
