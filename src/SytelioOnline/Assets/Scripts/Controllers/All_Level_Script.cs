@@ -29,9 +29,7 @@ public class AssetbundleTest : MonoBehaviour {
 		
         if (GUI.Button(new Rect(404, 2, 200, 30), "Clear"))
         {
-			bool success = Caching.CleanCache();
-			
-			if(!success)
+			if(!Caching.CleanCache())
 			{
 				Output_Strings.Add("Failed to Clear Cache");
 			}
