@@ -62,11 +62,9 @@ public class AmbientSoundController : MonoBehaviour {
 		
 		if(constantLoop != null)
 		{
-			float vol = constantVolume;
-			
 			ambientAudioSource.clip = constantLoop;
 			ambientAudioSource.pitch = 1.0f;
-			ambientAudioSource.volume = vol * gameVol;
+			ambientAudioSource.volume = constantVolume * gameVol;
 			ambientAudioSource.loop = true;
 			ambientAudioSource.Play();
 			ambientAudioSource.maxDistance = constantHearRange;
