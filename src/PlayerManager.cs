@@ -20,7 +20,6 @@ public class PlayerManager : MonoBehaviour {
 	
 	public GameObject my_Gun_GameObject;
 	
-	static Dictionary<string, int> dc;
 	
 	
 	

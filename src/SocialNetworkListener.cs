@@ -22,7 +22,6 @@ public class SocialNetworkListener : MonoBehaviour
 	
 	public string UserName = string.Empty;
 	
-	static Dictionary<string, int> cr;
 	
 	private string Facebook_Message_To_Post = string.Empty;
 	private string Twitter_Message_To_Post = string.Empty;

@@ -4,7 +4,6 @@ using System.Globalization;
 
 public class UTILITY : object
 {
-	static private Dictionary<string, int> ci;
 
 	public static Mesh RECT_MESH( Rect dimensions )
 	{
